@@ -1,0 +1,16 @@
+/*
+ * Extracts the 12-bit command held in bits 16 to 27 of lParam.
+ */
+using System.Windows.Forms;
+using System;
+
+namespace LcdWriter.Shared
+{
+    public class WindowsMessage
+    {
+        public static int GET_APPCOMMAND_LPARAM(IntPtr lParam)
+        {
+            return ((int)lParam >> 16) & 0xfff;
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using System;
+using LcdWriter.Shared;
+using System.Threading;
+using ROOT.WMI;
+using LcdWriter.SDK;
+namespace LcdWriter.NoDisplay
+{
+	internal class RecLed : BaseWriter, IDisposable
+	{
+		private object _objLock = new object();
+		private bool _disposed;
+		private bool _recLedOn;
+		public RecLed()
+		{
+		}
+		private void SetLedState(bool state, bool force)
+		{
+			try
+			{
+				object objLock;
+				Monitor.Enter(objLock = this._objLock);
+				try
+				{
+					if(state != this._recLedOn || force)
+					{
+						foreach(WMIAcpiPlatform wMIAcpiPlatform in WMIAcpiPlatform.GetInstances())
+						{
+							wMIAcpiPlatform.SetLEDState(System.Convert.ToUInt32(System.Math.Abs(System.Convert.ToInt32(state))));
+						}
+						this._recLedOn = state;
+					}
+				}
+				finally
+				{
+					Monitor.Exit(objLock);
+				}
+			}
+			catch(Exception ex)
+			{
+				FileLogger.Log(FileLoggerLevel.Error, "Error Setting REC_LED state: {0}", new object[]
+				{
+					ex.Message
+				});
+			}
+		}
+		protected override void Dispose(bool disposing)
+		{
+			if(!this._disposed)
+			{
+				this._disposed = true;
+			}
+		}
+		protected override void SetRow(byte y)
+		{
+		}
+		protected override void WriteCustomChar(IconType icon)
+		{
+		}
+		protected override void WriteText(string text)
+		{
+			if(RecordingCounter.Current > 0)
+			{
+				this.SetLedState(true, false);
+				return;
+			}
+			this.SetLedState(false, false);
+		}
+		protected override void SetIcon(LcdIcon icon)
+		{
+		}
+		public override void Clear()
+		{
+			this.SetLedState(false, true);
+		}
+		public override void Init()
+		{
+			this.SetLedState(false, true);
+		}
+	}
+}
