@@ -185,7 +185,7 @@ namespace LcdWriter.COMPort
 
         private void ClearIconState()
         {
-            FileLogger.Log(FileLoggerLevel.Debug, "ClearIconState");
+            FileLogger.Log(FileLoggerLevel.Everything, "ClearIconState");
             if (_bs.RemoteOnly) return;
 
             lock (objLock)
@@ -224,7 +224,7 @@ namespace LcdWriter.COMPort
         {
             if (e.EventType == SerialData.Chars)
             {
-                FileLogger.Log(FileLoggerLevel.Debug, "DataReceived");
+                FileLogger.Log(FileLoggerLevel.Everything, "DataReceived");
                 lock (readLock)
                 {
                     byte[] buffer = new byte[port.ReadBufferSize];
@@ -311,14 +311,14 @@ namespace LcdWriter.COMPort
 
         public void Clear()
         {
-            FileLogger.Log(FileLoggerLevel.Debug, "Clear");
+            FileLogger.Log(FileLoggerLevel.Everything, "Clear");
             ClearIconState();
             Write("              "); //That'll blank out the display! (uses fast write command)
         }
 
         public void Standby()
         {
-            FileLogger.Log(FileLoggerLevel.Debug, "Standby");
+            FileLogger.Log(FileLoggerLevel.Everything, "Standby");
             Clear();
             BaseSettings _bsInit = new BaseSettings();
             if (_bsInit.CleanupOnStandby)
@@ -357,7 +357,7 @@ namespace LcdWriter.COMPort
 
         public void Init()
         {
-            FileLogger.Log(FileLoggerLevel.Debug, "Init: {0}", port == null);
+            FileLogger.Log(FileLoggerLevel.Everything, "Init: {0}", port == null);
             //Initialize the port
             if (_bs.CleanupOnStandby && port != null)
             {
@@ -373,10 +373,10 @@ namespace LcdWriter.COMPort
             //Setup the port
             if (port == null)
             {
-                FileLogger.Log(FileLoggerLevel.Debug, "Init: pre lock");
+                FileLogger.Log(FileLoggerLevel.Everything, "Init: pre lock");
                 lock (objLock)
                 {
-                    FileLogger.Log(FileLoggerLevel.Debug, "Init: post lock");
+                    FileLogger.Log(FileLoggerLevel.Everything, "Init: post lock");
                     try
                     {
                         port = new SerialPort(_bs.PortName, 57600, Parity.None, 8, StopBits.One);
@@ -387,7 +387,7 @@ namespace LcdWriter.COMPort
                         port.DataReceived += new SerialDataReceivedEventHandler(port_DataReceived);
                         port.PinChanged += new SerialPinChangedEventHandler(port_PinChanged);
                         port.Open();
-                        FileLogger.Log(FileLoggerLevel.Debug, "Init: open");
+                        FileLogger.Log(FileLoggerLevel.Everything, "Init: open");
                     }
                     catch (Exception e)
                     {
@@ -575,7 +575,7 @@ namespace LcdWriter.COMPort
 
         public void SetIcons(LcdIconCollection icons)
         {
-            FileLogger.Log(FileLoggerLevel.Debug, "SetIcons");
+            FileLogger.Log(FileLoggerLevel.Everything, "SetIcons");
             if (_bs.RemoteOnly) return;
 
             Clear();
@@ -597,7 +597,7 @@ namespace LcdWriter.COMPort
 
         protected void Dispose(bool disposing)
         {
-            FileLogger.Log(FileLoggerLevel.Debug, "Dispose Display: {0}", disposing);
+            FileLogger.Log(FileLoggerLevel.Everything, "Dispose Display: {0}", disposing);
             if (!_disposed)
             {
                 if (disposing && port != null)

@@ -329,7 +329,7 @@ namespace LcdWriter
 
 		public override void MediaStatusChange(MEDIASTATUSPROPERTYTAG[] tags, object[] properties)
 		{
-			FileLogger.Log(FileLoggerLevel.Debug, "MediaStatusChange: {0} - {1}", tags.Length, properties.Length);
+			FileLogger.Log(FileLoggerLevel.Everything, "MediaStatusChange: {0} - {1}", tags.Length, properties.Length);
 
 			for (int i = 0; i < tags.Length; i++)
 			{

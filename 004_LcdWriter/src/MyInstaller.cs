@@ -38,7 +38,7 @@ namespace LcdWriter
         public MyInstaller()
 		{
 			InitializeComponent();
-            FileLogger.Log(FileLoggerLevel.Information, "Start");
+            FileLogger.Log(FileLoggerLevel.Important, "Start");
 		}
 
         private void WriteLine(string text, params object[] values)

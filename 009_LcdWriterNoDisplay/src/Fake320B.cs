@@ -142,7 +142,7 @@ namespace LcdWriter.NoDisplay
 			case IconType.Stop:
 				topLineStatus = Fake320B.TopLineStatus.Stop;
 				break;
-			case IconType.Rec:
+			case IconType.Record:
 				topLineStatus = Fake320B.TopLineStatus.Record;
 				break;
 			case IconType.Pause:
@@ -161,7 +161,7 @@ namespace LcdWriter.NoDisplay
 		}
 		private void ClearIconState()
 		{
-			FileLogger.Log(FileLoggerLevel.Trace, "ClearIconState");
+			FileLogger.Log(FileLoggerLevel.Everything, "ClearIconState");
 			if(this._bs.RemoteOnly)
 			{
 				return;
@@ -197,7 +197,7 @@ namespace LcdWriter.NoDisplay
 		{
 			if(e.EventType == SerialData.Chars)
 			{
-				FileLogger.Log(FileLoggerLevel.Trace, "DataReceived");
+				FileLogger.Log(FileLoggerLevel.Everything, "DataReceived");
 				object obj;
 				Monitor.Enter(obj = this.readLock);
 				try
@@ -211,19 +211,19 @@ namespace LcdWriter.NoDisplay
 		}
 		public void Clear()
 		{
-			FileLogger.Log(FileLoggerLevel.Trace, "Clear");
+			FileLogger.Log(FileLoggerLevel.Everything, "Clear");
 			this.ClearIconState();
 			this.Write("              ");
 		}
 		public void Standby()
 		{
-			FileLogger.Log(FileLoggerLevel.Trace, "Standby");
+			FileLogger.Log(FileLoggerLevel.Everything, "Standby");
 			this.Clear();
 			BaseSettings bs = new BaseSettings();
 		}
 		public void Init()
 		{
-			FileLogger.Log(FileLoggerLevel.Trace, "Init: {0}", new object[]
+			FileLogger.Log(FileLoggerLevel.Everything, "Init: {0}", new object[]
 			{
 				"Fake320B"
 			});
@@ -300,7 +300,7 @@ namespace LcdWriter.NoDisplay
 				string text2 = buffer[0].ToString();
 				if(text2 == ">")
 				{
-					this.WriteIcon(IconType.Forward);
+					this.WriteIcon(IconType.FastForward);
 					this.writeRow = 1;
 				}
 				else if(text2 == "<")
@@ -310,12 +310,12 @@ namespace LcdWriter.NoDisplay
 				}
 				else if(text2 == "}")
 				{
-					this.WriteIcon(IconType.NextChapter);
+					this.WriteIcon(IconType.SkipForward);
 					this.writeRow = 1;
 				}
 				else if(text2 == "{")
 				{
-					this.WriteIcon(IconType.PreviousChapter);
+					this.WriteIcon(IconType.SkipBack);
 					this.writeRow = 1;
 				}
 				else if(text2 == "$")
@@ -325,7 +325,7 @@ namespace LcdWriter.NoDisplay
 				}
 				else if(text2 == "@")
 				{
-					this.WriteIcon(IconType.Rec);
+					this.WriteIcon(IconType.Record);
 					this.writeRow = 0;
 				}
 				else if(text2 == "|")
@@ -415,7 +415,7 @@ namespace LcdWriter.NoDisplay
 		}
 		public void SetIcons(LcdIconCollection icons)
 		{
-			FileLogger.Log(FileLoggerLevel.Trace, "SetIcons");
+			FileLogger.Log(FileLoggerLevel.Everything, "SetIcons");
 			if(this._bs.RemoteOnly)
 			{
 				return;
@@ -432,7 +432,7 @@ namespace LcdWriter.NoDisplay
 		}
 		protected void Dispose(bool disposing)
 		{
-			FileLogger.Log(FileLoggerLevel.Trace, "Dispose Display: {0}", new object[]
+			FileLogger.Log(FileLoggerLevel.Everything, "Dispose Display: {0}", new object[]
 			{
 				disposing
 			});

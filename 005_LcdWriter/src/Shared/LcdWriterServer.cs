@@ -32,7 +32,6 @@ namespace LcdWriter.Shared
 			serverChannel = new IpcServerChannel(channelProperties, binFormatter);
 			ChannelServices.RegisterChannel(serverChannel, false);
 			RemotingConfiguration.RegisterWellKnownServiceType(typeof(SessionTracker), "SessionTracker", WellKnownObjectMode.Singleton);
-			serverChannel.StartListening(null);
 			WriteLog(string.Format("Server Listening on {0}", serverChannel.GetChannelUri()));
 		}
 

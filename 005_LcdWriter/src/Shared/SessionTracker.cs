@@ -273,7 +273,7 @@ namespace LcdWriter.Shared
                 // sessions, the order is 2, 1, 0: the list's last entry is read first.
                 SessionPriority thisSess = (SessionPriority)openSessSnapshot[openSessSnapshot.Count - i];
 
-                if (thisSess.Name == "Recording")
+                if (string.Equals(thisSess.Name, "Recording", StringComparison.OrdinalIgnoreCase))
                 {
                     recordingState = true;
                 }
@@ -283,7 +283,7 @@ namespace LcdWriter.Shared
                 if (lineOne == String.Empty)
                 {
                     //If the state of the session is "stopped" and it was set before Home was set, use the Default Line for LineOne
-                    if ((thisSess.CurrentState == TransportState.Stopped) && (thisSess.SetTime < sp.SetTime))
+                    if ((thisSess.CurrentState == Transport.Stop) && (thisSess.SetTime < sp.SetTime))
                     {
                         lineOne = sp.LineOne;
                     }
@@ -295,7 +295,7 @@ namespace LcdWriter.Shared
                 if (lineTwo == String.Empty)
                 {
                     //If the session is global, or the state of the session is "stopped" and the session was set before Home was set, use the Default Line for LineTwo
-                    if ((thisSess.Id == "Global") || ((thisSess.CurrentState == TransportState.Stopped) && (thisSess.SetTime < sp.SetTime)))
+                    if ((thisSess.Id == "Global") || ((thisSess.CurrentState == Transport.Stop) && (thisSess.SetTime < sp.SetTime)))
                     {
                         // Clock line: the short time, then the short date with every run of four
                         // digits cut to its last two, so a four-digit year shows as two digits.
@@ -404,7 +404,7 @@ namespace LcdWriter.Shared
                 {
                     if (s.Id == id)
                     {
-                        if (s.Name == "Recording")
+                        if (string.Equals(s.Name, "Recording", StringComparison.OrdinalIgnoreCase))
                         {
                             RecordingCounter.Decrement();
                         }
@@ -456,7 +456,7 @@ namespace LcdWriter.Shared
         public static void WriteEvent(string Message, EventLogEntryType eType)
         {
             // Only errors reach the Windows event log, under source "LcdWriter". Errors and
-            // warnings go to the file log at Error level, and every other type goes at Enhanced
+            // warnings go to the file log at Error level, and every other type goes at Verbose
             // level.
             if (eType == EventLogEntryType.Error)
                 EventLog.WriteEntry("LcdWriter", Message, eType);
@@ -464,7 +464,7 @@ namespace LcdWriter.Shared
             if ((eType == EventLogEntryType.Error) || (eType == EventLogEntryType.Warning))
                 FileLogger.Log(FileLoggerLevel.Error, "WriteEvent: {0} - {1}", eType, Message);
             else
-                FileLogger.Log(FileLoggerLevel.Enhanced, "WriteEvent: {0} - {1}", eType, Message);
+                FileLogger.Log(FileLoggerLevel.Verbose, "WriteEvent: {0} - {1}", eType, Message);
         }
 
         #region Utility methods

@@ -55,7 +55,7 @@ namespace LcdWriter.Shared
         private WqlEventQuery shutquery;
         private ManagementEventWatcher shutwatcher;
 
-        private RegistryMonitor regL;
+        private RegistryListener regL;
 
         #endregion
 
@@ -88,9 +88,9 @@ namespace LcdWriter.Shared
                 shutwatcher.EventArrived += new EventArrivedEventHandler(ShutDownEvent);
                 shutwatcher.Start();
 
-                regL = new RegistryMonitor(Microsoft.Win32.RegistryHive.LocalMachine, "SOFTWARE\\zaltaNia\\LcdWriter", false);
-                regL.RegChanged += new EventHandler(regL_RegChanged);
-                regL.Start();
+                regL = new RegistryListener(Microsoft.Win32.Registry.LocalMachine, "SOFTWARE\\zaltaNia\\LcdWriter", false);
+                regL.RegChange += new RegistryListener.RegistryChange(regL_RegChange);
+                regL.start();
 
                 WriteInfo("VFD Init");
             }
@@ -278,7 +278,7 @@ namespace LcdWriter.Shared
                     }
                     else
                     {
-                        disp.SetString(0, firstLine, false, string.Empty);
+                        disp.SetString(0, firstLine, false, string.Empty, pollTime, 0);
                     }
                 }
 
@@ -287,7 +287,7 @@ namespace LcdWriter.Shared
 
             if (secondLine != null && secondLine != lineTwo && disp != null)
             {
-                disp.SetString(1, secondLine, false, string.Empty);
+                disp.SetString(1, secondLine, false, string.Empty, pollTime, 0);
 
                 lineTwo = secondLine;
             }
@@ -340,8 +340,8 @@ namespace LcdWriter.Shared
 
                 disp.SetIcons(lic);
 
-                disp.SetString(0, lineOne);
-                disp.SetString(1, lineTwo);
+                disp.SetString(0, lineOne, false, string.Empty, pollTime, 0);
+                disp.SetString(1, lineTwo, false, string.Empty, pollTime, 0);
 
                 if (renderTimer == null)
                     renderTimer = new Timer(new TimerCallback(RenderThread), null, 1, pollTime);
@@ -637,7 +637,7 @@ namespace LcdWriter.Shared
                 if (eType == EventLogEntryType.Error || eType == EventLogEntryType.Warning)
                     FileLogger.Log(FileLoggerLevel.Error, "{0} - {1}", Message, ID);
                 else
-                    FileLogger.Log(FileLoggerLevel.Info, "{0} - {1}", Message, ID);
+                    FileLogger.Log(FileLoggerLevel.Important, "{0} - {1}", Message, ID);
 
                 EventLog.WriteEntry("LcdWriter", string.Format("{0} - {1}", Message, ID), eType);
             }
@@ -646,15 +646,5 @@ namespace LcdWriter.Shared
         }
 
         #endregion
-
-        private void regL_RegChanged(object sender, System.EventArgs e)
-{
-WriteInfo("Settings Change");
-// Restart Initalization
-lock(objStandbyLock)
-{
-Initialize();
-}
-}
-}
+    }
 }

@@ -21,6 +21,11 @@ namespace LcdWriter.Shared.SDK
 			get { return _isRepeat; }
 		}
 
+		public RemoteKeyEvent(RemoteKeys key)
+			: this(key, false)
+		{
+		}
+
 		public RemoteKeyEvent(RemoteKeys key, bool isRepeat)
 		{
 			_key = key;
