@@ -1,0 +1,89 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using LcdWriter.SDK;
+using LcdWriter.Shared;
+using Xunit;
+
+namespace LcdWriter.Tests
+{
+    /// <summary>
+    /// LcdWriterService run as its users run it, under mono-service, with another process (this one)
+    /// sending sessions through LcdWriterClient.
+    /// </summary>
+    public class ServiceTests
+    {
+        public ServiceTests()
+        {
+            TestSettings.Load();
+        }
+
+        internal static void WaitFor(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(100);
+            }
+        }
+
+        /// <summary>
+        /// Starts the service with the given writer, runs the body and stops the service.
+        /// </summary>
+        internal static void WithService(string writer, Action body)
+        {
+            TestSettings.SetWriter(writer);
+            string lockFile = Path.Combine(Path.GetTempPath(), "LcdWriterService.tests.lock");
+            File.Delete(lockFile);
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            using (Process start = Process.Start(new ProcessStartInfo("mono-service", string.Format("-l:{0} -d:{1} LcdWriterService.exe", lockFile, bin)) { UseShellExecute = false }))
+                start.WaitForExit();
+            try
+            {
+                WaitFor(() => File.Exists(lockFile) && File.ReadAllText(lockFile).Trim().Length > 0);
+                body();
+            }
+            finally
+            {
+                using (Process stop = Process.Start("kill", File.ReadAllText(lockFile).Trim()))
+                    stop.WaitForExit();
+                WaitFor(() => !File.Exists(lockFile));
+            }
+        }
+
+        [Fact]
+        public void Service_shows_the_sessions_another_process_sends_in_the_FileBased_file()
+        {
+            string[] before = Directory.GetFiles(BaseSettings.DataPath, "*.txt");
+            WithService("LcdWriter.NoDisplay.FileBased, LcdWriterNoDisplay", () =>
+            {
+                string file = null;
+                Func<string, string, bool> shows = (one, two) =>
+                {
+                    file = file ?? Directory.GetFiles(BaseSettings.DataPath, "*.txt").Except(before).SingleOrDefault();
+                    if (file == null)
+                        return false;
+                    string[] lines;
+                    using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                        lines = reader.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+                    int row = Array.LastIndexOf(lines, "SetRow: 0");
+                    return row >= 0 && row + 4 < lines.Length && lines[row + 1].TrimEnd() == one
+                        && string.Join("|", lines, row + 2, 3).TrimEnd().StartsWith("SetRow: 1|" + two);
+                };
+                WaitFor(() => shows("Media Center", ""));
+
+                var client = new LcdWriterClient();
+                WaitFor(() => client.FPWriter != null);
+                client.FPWriter.MusicSession(Transport.Play, 1, 10, Utilities.ToDateTime(190), Utilities.ToDateTime(42),
+                    "Band", "Album", "Intro", false, false, false, "music");
+                WaitFor(() => shows("Intro - Band", "WriteCustomChar: Play| 00:42/03:10"));
+
+                client.FPWriter.CloseSession("music");
+                WaitFor(() => shows("Media Center", ""));
+            });
+        }
+    }
+}
