@@ -35,10 +35,10 @@ namespace LcdWriter.Tests
         /// </summary>
         internal static void WithService(string writer, Action body)
         {
-            TestSettings.SetWriter(writer);
+            TestSettings.Set("writer", writer);
             string lockFile = Path.Combine(Path.GetTempPath(), "LcdWriterService.tests.lock");
             File.Delete(lockFile);
-            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            string bin = TestSettings.Bin;
             using (Process start = Process.Start(new ProcessStartInfo("mono-service", string.Format("-l:{0} -d:{1} LcdWriterService.exe", lockFile, bin)) { UseShellExecute = false }))
                 start.WaitForExit();
             try

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using LcdWriter.Shared;
 using Microsoft.Win32;
@@ -27,10 +28,36 @@ namespace LcdWriter.Tests
         {
         }
 
-        public static void SetWriter(string writer)
+        /// <summary>
+        /// Sets a value of the settings' root key; null removes it.
+        /// </summary>
+        public static void Set(string name, string value)
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(SessionTracker.BASE_KEY))
-                key.SetValue("writer", writer);
+            {
+                if (value == null)
+                    key.DeleteValue(name, false);
+                else
+                    key.SetValue(name, value);
+            }
+        }
+
+        public static string Bin
+        {
+            get { return AppDomain.CurrentDomain.BaseDirectory; }
+        }
+
+        /// <summary>
+        /// The "name: value" lines of a stand-in's screen file.
+        /// </summary>
+        public static Dictionary<string, string> Screen(string file)
+        {
+            var screen = new Dictionary<string, string>();
+            if (File.Exists(file))
+                foreach (string line in File.ReadAllLines(file))
+                    if (line.Contains(": "))
+                        screen[line.Substring(0, line.IndexOf(": "))] = line.Substring(line.IndexOf(": ") + 2);
+            return screen;
         }
 
         private static void CopyTree(string from, string to)

@@ -144,11 +144,11 @@ namespace LcdWriter.COMPort
             {
                 if (On)
                 {
-                    port.Write(new[] { Commands.Command, (byte)Position, (byte)0x02 }, 0, 3);
+                    Write(new[] { Commands.Command, (byte)Position, (byte)0x02 });
                 }
                 else
                 {
-                    port.Write(new[] { Commands.Command, (byte)Position, Commands.Exec }, 0, 3);
+                    Write(new[] { Commands.Command, (byte)Position, Commands.Exec });
                 }
             }
         }
@@ -192,7 +192,7 @@ namespace LcdWriter.COMPort
             {
                 for (int i = 1; i < 15; i++)
                 {
-                    port.Write(new[] { Commands.Command, (byte)i, Commands.Exec }, 0, 3);
+                    Write(new[] { Commands.Command, (byte)i, Commands.Exec });
                 }
             }
         }
@@ -460,7 +460,7 @@ namespace LcdWriter.COMPort
                 if (c == ">")
                 {
                     //forward
-                    WriteIcon(IconType.Seek);
+                    WriteIcon(IconType.FastForward);
                     writeRow = 1;
                 }
                 else if (c == "<")
@@ -471,12 +471,12 @@ namespace LcdWriter.COMPort
                 }
                 else if (c == "}")
                 {
-                    WriteIcon(IconType.Next);
+                    WriteIcon(IconType.SkipForward);
                     writeRow = 1;
                 }
                 else if (c == "{")
                 {
-                    WriteIcon(IconType.Previous);
+                    WriteIcon(IconType.SkipBack);
                     writeRow = 1;
                 }
                 else if (c == "$")

@@ -129,7 +129,7 @@ namespace LcdWriter.COMPort
         {
             Clear();
             Write(Commands.End);
-            SetBrightness(Brightness.OFF);
+            SetBrightness(Brightness.Off);
             //clear the configured icons, otherwise there are weird things when the display wakes up
             lock (iconLock)
             {
@@ -141,15 +141,15 @@ namespace LcdWriter.COMPort
         {
             switch (value)
             {
-                case Brightness.HIGH:
+                case Brightness.Full:
                     break;
-                case Brightness.HIGH_MEDIUM:
+                case Brightness.SeventyFive:
                     break;
-                case Brightness.LOW_MEDIUM:
+                case Brightness.Fifty:
                     break;
-                case Brightness.LOW:
+                case Brightness.TwentyFive:
                     break;
-                case Brightness.OFF:
+                case Brightness.Off:
                     break;
                 default:
                     break;
@@ -304,7 +304,7 @@ namespace LcdWriter.COMPort
 
             if (c == ">") //forward
             {
-                WriteIcon(IconType.Seek);
+                WriteIcon(IconType.FastForward);
             }
             else if (c == "<") //reverse
             {
@@ -312,11 +312,11 @@ namespace LcdWriter.COMPort
             }
             else if (c == "}")
             {
-                WriteIcon(IconType.Next);
+                WriteIcon(IconType.SkipForward);
             }
             else if (c == "{")
             {
-                WriteIcon(IconType.Previous);
+                WriteIcon(IconType.SkipBack);
             }
             else if (c == "$")
             {

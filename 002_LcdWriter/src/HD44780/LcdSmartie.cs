@@ -109,10 +109,8 @@ namespace LcdWriter.HD44780
 
 		protected override void WriteCustomChar(SDK.IconType icon) 
 		{
-			if(icon == SDK.IconType.L_E) 
-				this.WriteCustomChar(System.Convert.ToByte((SDK.IconType)((int)icon + 8)));
-			else 
-				this.WriteCustomChar(System.Convert.ToByte(icon));
+			// the same custom character SetIcon loaded the icon into
+			this.WriteCustomChar(System.Convert.ToByte((SDK.IconType)(icon + offset)));
 		}
 
 		private void WriteCustomChar(byte icon) 
