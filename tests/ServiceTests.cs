@@ -35,23 +35,26 @@ namespace LcdWriter.Tests
         /// </summary>
         internal static void WithService(string writer, Action body)
         {
-            TestSettings.Set("writer", writer);
-            string lockFile = Path.Combine(Path.GetTempPath(), "LcdWriterService.tests.lock");
-            File.Delete(lockFile);
-            string bin = TestSettings.Bin;
-            using (Process start = Process.Start(new ProcessStartInfo("mono-service", string.Format("-l:{0} -d:{1} LcdWriterService.exe", lockFile, bin)) { UseShellExecute = false }))
-                start.WaitForExit();
-            try
-            {
-                WaitFor(() => File.Exists(lockFile) && File.ReadAllText(lockFile).Trim().Length > 0);
+            using (new RunningService(writer))
                 body();
-            }
-            finally
-            {
-                using (Process stop = Process.Start("kill", File.ReadAllText(lockFile).Trim()))
-                    stop.WaitForExit();
-                WaitFor(() => !File.Exists(lockFile));
-            }
+        }
+
+        /// <summary>
+        /// Tells whether the FileBased file the service started after <paramref name="before"/> was
+        /// listed last rendered row one as <paramref name="one"/> and row two starting with
+        /// <paramref name="two"/> (a custom character as "WriteCustomChar: Name|").
+        /// </summary>
+        internal static bool FileBasedShows(string[] before, string one, string two)
+        {
+            string file = Directory.GetFiles(BaseSettings.DataPath, "*.txt").Except(before).SingleOrDefault();
+            if (file == null)
+                return false;
+            string[] lines;
+            using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                lines = reader.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
+            int row = Array.LastIndexOf(lines, "SetRow: 0");
+            return row >= 0 && row + 4 < lines.Length && lines[row + 1].TrimEnd() == one
+                && string.Join("|", lines, row + 2, 3).TrimEnd().StartsWith("SetRow: 1|" + two);
         }
 
         [Fact]
@@ -60,30 +63,43 @@ namespace LcdWriter.Tests
             string[] before = Directory.GetFiles(BaseSettings.DataPath, "*.txt");
             WithService("LcdWriter.NoDisplay.FileBased, LcdWriterNoDisplay", () =>
             {
-                string file = null;
-                Func<string, string, bool> shows = (one, two) =>
-                {
-                    file = file ?? Directory.GetFiles(BaseSettings.DataPath, "*.txt").Except(before).SingleOrDefault();
-                    if (file == null)
-                        return false;
-                    string[] lines;
-                    using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                        lines = reader.ReadToEnd().Split('\n').Select(l => l.TrimEnd('\r')).ToArray();
-                    int row = Array.LastIndexOf(lines, "SetRow: 0");
-                    return row >= 0 && row + 4 < lines.Length && lines[row + 1].TrimEnd() == one
-                        && string.Join("|", lines, row + 2, 3).TrimEnd().StartsWith("SetRow: 1|" + two);
-                };
-                WaitFor(() => shows("Media Center", ""));
+                WaitFor(() => FileBasedShows(before, "Media Center", ""));
 
                 var client = new LcdWriterClient();
                 WaitFor(() => client.FPWriter != null);
                 client.FPWriter.MusicSession(Transport.Play, 1, 10, Utilities.ToDateTime(190), Utilities.ToDateTime(42),
                     "Band", "Album", "Intro", false, false, false, "music");
-                WaitFor(() => shows("Intro - Band", "WriteCustomChar: Play| 00:42/03:10"));
+                WaitFor(() => FileBasedShows(before, "Intro - Band", "WriteCustomChar: Play| 00:42/03:10"));
 
                 client.FPWriter.CloseSession("music");
-                WaitFor(() => shows("Media Center", ""));
+                WaitFor(() => FileBasedShows(before, "Media Center", ""));
             });
+        }
+    }
+
+    /// <summary>
+    /// LcdWriterService started under mono-service with the given writer, stopped on Dispose.
+    /// </summary>
+    public class RunningService : IDisposable
+    {
+        private readonly string lockFile = Path.Combine(Path.GetTempPath(), "LcdWriterService.tests.lock");
+
+        public RunningService(string writer)
+        {
+            TestSettings.Load();
+            TestSettings.Set("writer", writer);
+            File.Delete(lockFile);
+            using (Process start = Process.Start(new ProcessStartInfo("mono-service", string.Format("-l:{0} -d:{1} LcdWriterService.exe", lockFile, TestSettings.Bin)) { UseShellExecute = false }))
+                start.WaitForExit();
+            ServiceTests.WaitFor(() => File.Exists(lockFile) && File.ReadAllText(lockFile).Trim().Length > 0);
+            ServiceTests.WaitFor(() => new LcdWriterClient().FPWriter != null);
+        }
+
+        public void Dispose()
+        {
+            using (Process stop = Process.Start("kill", File.ReadAllText(lockFile).Trim()))
+                stop.WaitForExit();
+            ServiceTests.WaitFor(() => !File.Exists(lockFile));
         }
     }
 }

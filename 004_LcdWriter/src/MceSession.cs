@@ -1,5 +1,6 @@
 using System;
 using LcdWriter.SDK;
+using LcdWriter.Shared;
 
 namespace LcdWriter
 {
@@ -70,8 +71,8 @@ namespace LcdWriter
             set 
 			{ 
 				mediaName = value;
-				if (CurrentSession == SessionState.TVSession ||
-					CurrentSession == SessionState.RecordedTVSession)
+				if (CurrentSession == SessionState.TVTuner ||
+					CurrentSession == SessionState.PVR)
 					tvShow = value;
 				else
 					albumName = value; 
@@ -222,7 +223,7 @@ namespace LcdWriter
 			set 
 			{ 
 				currentSession = value;
-				if (currentSession == SessionState.RecordedTVSession)
+				if (currentSession == SessionState.PVR)
 					LoadFromRemovedSession();
 			}
 		}
@@ -262,45 +263,45 @@ namespace LcdWriter
 			{
 				switch (CurrentSession)
 				{ 
-					case SessionState.MusicSession:
+					case SessionState.StreamingContentAudio:
 						SessionAggregator.Client.FPWriter.MusicSession(CurrentTransport, 
 							TrackNumber, TotalTracks, TrackDuration, TrackTime,
 							ArtistName, MediaName, TrackName, Shuffle,
 							Repeat, Visualization, id);
 						break;
-					case SessionState.CdSession:
+					case SessionState.CD:
 						SessionAggregator.Client.FPWriter.CDSession(CurrentTransport, 
 							TrackNumber, TotalTracks, TrackDuration, TrackTime,
 							ArtistName, albumName, TrackName, Shuffle,
 							Repeat, Visualization, id);
 						break;
-					case SessionState.VideoSession:
+					case SessionState.StreamingContentVideo:
 						SessionAggregator.Client.FPWriter.VideoSession(CurrentTransport,
 							MediaName, MediaTime, TrackTime, id);
 						break;
-					case SessionState.DvdSession:
+					case SessionState.DVD:
 						SessionAggregator.Client.FPWriter.DvdSession(CurrentTransport, 
 							TrackNumber, TotalTracks, MediaTime, TrackDuration,
 							TrackTime, TitleNumber, MediaName, TrackName, id);
 						break;
-					case SessionState.PicturesSession:
+					case SessionState.Photos:
                         SessionAggregator.Client.FPWriter.PicturesSession(CurrentTransport, TransitionTime,
                             CurrentPicture, id);
 						break;
-					case SessionState.RadioSession:
+					case SessionState.Radio:
 						SessionAggregator.Client.FPWriter.RadioSession(CurrentTransport,
 							RadioFrequency, id);
 						break;
-					case SessionState.PhoneSession:
+					case SessionState.PhoneCall:
 						SessionAggregator.Client.FPWriter.PhoneSession(CallingPartyName,
 							CallingPartyNumber, id);
 						break;
-					case SessionState.TVSession:
+					case SessionState.TVTuner:
 						SessionAggregator.Client.FPWriter.TVSession(CurrentTransport,
 							TrackNumber, tvShow, MediaTime, TrackTime,
 							ParentalAdvisoryRating, Recording, id);
 						break;
-					case SessionState.RecordedTVSession:
+					case SessionState.PVR:
 						SessionAggregator.Client.FPWriter.RecordedTVSession(CurrentTransport,
 							tvShow, MediaTime, TrackTime, ParentalAdvisoryRating, id);
 						break;
@@ -308,7 +309,7 @@ namespace LcdWriter
 						SessionAggregator.Client.FPWriter.RecordingSession(
 							Convert.ToString(TrackNumber), mediaName, id);
 						break;
-					case SessionState.Disc:
+					case SessionState.DiscWriter:
 						SessionAggregator.Client.FPWriter.DiscWriterSession(Format, ProgressTime,
 							ProgressPct, id);
 						break;
@@ -318,7 +319,7 @@ namespace LcdWriter
 
         private void Clear()
 		{
-			if (CurrentSession == SessionState.MusicSession)
+			if (CurrentSession == SessionState.StreamingContentAudio)
 			{
                 mediaName = string.Empty;
                 trackDuration = DateTime.MinValue;
@@ -338,80 +339,80 @@ namespace LcdWriter
                 
 				switch (tag)
 				{
-					case MEDIASTATUSPROPERTYTAG.MPST_EXTERNALSEEK: continue;
-					case MEDIASTATUSPROPERTYTAG.MPST_PROGRESS: continue;
-					case MEDIASTATUSPROPERTYTAG.MPST_PROGRESSTIME: continue;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_ExternalSeek: continue;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Progress: continue;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_ProgressTime: continue;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_PLAYING: CurrentTransport = Transport.Play; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_PAUSED: CurrentTransport = Transport.Pause; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_STOPPED: CurrentTransport = Transport.Stop; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_RECORD: CurrentTransport = Transport.Record; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_SKIPPINGFWD: CurrentTransport = Transport.SkipForward; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_SKIPPINGBACK: CurrentTransport = Transport.SkipBack; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_FFWD: CurrentTransport = Transport.FastFoward; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_REW: CurrentTransport = Transport.Rewind; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_SLIDESHOWON: CurrentTransport = Transport.SlideShowOn; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_VIDEOSTABON: CurrentTransport = Transport.VideoStabOn; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_ZOOM: CurrentTransport = Transport.Zoom; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_SLOWMOTION: CurrentTransport = Transport.SlowMotion; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_VIDEOSTABOFF: CurrentTransport = Transport.VideoStabOff; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_FFWD2: CurrentTransport = Transport.FastFoward2; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_FFWD3: CurrentTransport = Transport.FastFoward3; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_REW2: CurrentTransport = Transport.Rewind2; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Play: CurrentTransport = Transport.Play; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Pause: CurrentTransport = Transport.Pause; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Stop: CurrentTransport = Transport.Stop; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Record: CurrentTransport = Transport.Record; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Next: CurrentTransport = Transport.Next; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Prev: CurrentTransport = Transport.Prev; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FF1: CurrentTransport = Transport.FastForward1; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Rewind1: CurrentTransport = Transport.Rewind1; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_SlideShowOn: CurrentTransport = Transport.SlideShowOn; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_VideoStabOn: CurrentTransport = Transport.VideoStabOn; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Zoom: CurrentTransport = Transport.Zoom; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_SlowMotion1: CurrentTransport = Transport.SlowMotion1; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_VideoStabOff: CurrentTransport = Transport.VideoStabOff; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FF2: CurrentTransport = Transport.FastForward2; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FF3: CurrentTransport = Transport.FastForward3; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Rewind2: CurrentTransport = Transport.Rewind2; break;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_MUSICSESSION: CurrentGlobalSession = GlobalSessionState.MusicSession; CurrentSession = SessionState.MusicSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALDVDSESSION: CurrentGlobalSession = GlobalSessionState.DVDSession; CurrentSession = SessionState.DvdSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALCDSESSION: CurrentGlobalSession = GlobalSessionState.CDSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALVIDEOSESSION: CurrentGlobalSession = GlobalSessionState.VideoSession; CurrentSession = SessionState.VideoSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALPICTURESESSION: CurrentGlobalSession = GlobalSessionState.PictureSession; CurrentSession = SessionState.PicturesSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALRADIOSESSION: CurrentGlobalSession = GlobalSessionState.RadioSession; CurrentSession = SessionState.RadioSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALTVSESSION: CurrentGlobalSession = GlobalSessionState.TVSession; CurrentSession = SessionState.RecordedTVSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALRECORDEDTVSESSION: CurrentGlobalSession = GlobalSessionState.RecordedTVSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALPHONESESSION: CurrentGlobalSession = GlobalSessionState.PhoneSession; SessionAggregator.GlobalSessionId = id; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALRECORDINGINPROGRESS: CurrentGlobalSession = GlobalSessionState.RecordingInProgress; CurrentSession = SessionState.TVSession; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_Music: CurrentGlobalSession = GlobalSessionState.Music; CurrentSession = SessionState.StreamingContentAudio; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_DVD: CurrentGlobalSession = GlobalSessionState.DVD; CurrentSession = SessionState.DVD; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_CD: CurrentGlobalSession = GlobalSessionState.CDSession; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_Videos: CurrentGlobalSession = GlobalSessionState.Videos; CurrentSession = SessionState.StreamingContentVideo; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_Photos: CurrentGlobalSession = GlobalSessionState.Photos; CurrentSession = SessionState.Photos; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_Radio: CurrentGlobalSession = GlobalSessionState.Radio; CurrentSession = SessionState.Radio; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_TV: CurrentGlobalSession = GlobalSessionState.TV; CurrentSession = SessionState.PVR; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_RecordedShows: CurrentGlobalSession = GlobalSessionState.RecordedShows; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_PhoneCall: CurrentGlobalSession = GlobalSessionState.PhoneSession; SessionAggregator.GlobalSessionId = id; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_FS_RecordingInProgress: CurrentGlobalSession = GlobalSessionState.RecordingInProgress; CurrentSession = SessionState.TVTuner; SessionAggregator.GlobalSessionId = id; break;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_EJECTING: Ejecting = true; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Ejecting: Ejecting = true; break;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_MUTE: Mute = Convert.ToBoolean(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_VOLUME: Volume = Convert.ToInt32(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GUIDELOADED: GuideLoaded = true; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Mute: Mute = Convert.ToBoolean(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Volume: Volume = Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_GuideLoaded: GuideLoaded = true; break;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_MUSICSESSIONRUNNING: CurrentSession = SessionState.MusicSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_GLOBALDVDSESSIONRUNNING: CurrentSession = SessionState.DvdSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_TVSESSIONRUNNING: CurrentSession = SessionState.RecordedTVSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_LIVETVSESSIONRUNNING: CurrentSession = SessionState.TVSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_VIDEOSESSIONRUNNING: CurrentSession = SessionState.VideoSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_PICTURESESSIONRUNNING: CurrentSession = SessionState.PicturesSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_RADIOSESSIONRUNNING: CurrentSession = SessionState.RadioSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_CDSESSIONRUNNING: CurrentSession = SessionState.CdSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_PHONESESSIONRUNNING: CurrentSession = SessionState.PhoneSession; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_DVDSESSIONINNORMALMODE: CurrentSession = SessionState.Disc; break;
-					case MEDIASTATUSPROPERTYTAG.MPST_DVDSESSIONINACTIVEMODE: CurrentSession = SessionState.None; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_StreamingContentAudio: CurrentSession = SessionState.StreamingContentAudio; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_DVD: CurrentSession = SessionState.DVD; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_PVR: CurrentSession = SessionState.PVR; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TVTuner: CurrentSession = SessionState.TVTuner; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_StreamingContentVideo: CurrentSession = SessionState.StreamingContentVideo; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Photos: CurrentSession = SessionState.Photos; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Radio: CurrentSession = SessionState.Radio; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_CD: CurrentSession = SessionState.CD; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_PhoneCall: CurrentSession = SessionState.PhoneCall; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_DiscWriter_Start: CurrentSession = SessionState.DiscWriter; break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_DiscWriter_Stop: CurrentSession = SessionState.None; break;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_PHONECALLINGPARTYNAME: CallingPartyName = Convert.ToString(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_PHONECALLINGPARTYNUMBER: CallingPartyNumber = Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_CallingPartyName: CallingPartyName = Convert.ToString(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_CallingPartyNumber: CallingPartyNumber = Convert.ToInt32(propertyValue); break;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_RECORDING: CurrentSession = SessionState.Recording; Recording = true; if (recording) SessionAggregator.Client.FPWriter.RecordingIncrement(); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Recording: CurrentSession = SessionState.Recording; Recording = true; if (recording) SessionAggregator.Client.FPWriter.RecordingIncrement(); break;
 
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIAARTIST: ArtistName = Convert.ToString(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIANAME: MediaName = Convert.ToString(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIATIME: MediaTime = Utilities.ToDateTime(Convert.ToDouble(propertyValue)); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIATITLE: TitleNumber = Convert.ToInt32(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIATRACKNAME: TrackName = Convert.ToString(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIATRACKTIME: TrackTime = Utilities.ToDateTime(Convert.ToDouble(propertyValue)); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIATRACKTIMEDURATION: TrackDuration = Utilities.ToDateTime(Convert.ToInt32(propertyValue)); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MEDIATOTALTRACKS: TotalTracks = Convert.ToInt32(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_TRACKNUMBER: Clear(); TrackNumber = Convert.ToInt32(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MUSICREPEATALL: Shuffle = Convert.ToBoolean(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MUSICVISUALIZATION: Shuffle = Convert.ToBoolean(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_MUSICSHUFFLEON: Shuffle = Convert.ToBoolean(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_PICTURESTRANSITIONTIME: TransitionTime = Utilities.ToDateTime(Convert.ToInt32(propertyValue)); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_PARENTALADVISORYRATING: ParentalAdvisoryRating = Convert.ToString(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_RADIOFREQUENCY: RadioFrequency = Convert.ToString(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_PICTURESCURRENTFILENAME: CurrentPicture = Convert.ToString(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_DISCCURRENTPCTCOMPLETED: ProgressPct = Convert.ToInt32(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_DISCCURRENTTIMECOMPLETED: ProgressTime = Convert.ToInt32(propertyValue); break;
-					case MEDIASTATUSPROPERTYTAG.MPST_DISCFORMAT: Format = (DiscFormat)Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_ArtistName: ArtistName = Convert.ToString(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaName: MediaName = Convert.ToString(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaTime: MediaTime = Utilities.ToDateTime(Convert.ToDouble(propertyValue)); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TitleNumber: TitleNumber = Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TrackName: TrackName = Convert.ToString(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TrackTime: TrackTime = Utilities.ToDateTime(Convert.ToDouble(propertyValue)); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TrackDuration: TrackDuration = Utilities.ToDateTime(Convert.ToInt32(propertyValue)); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TotalTracks: TotalTracks = Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TrackNumber: Clear(); TrackNumber = Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_RepeatSet: Repeat = Convert.ToBoolean(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Visualization: Visualization = Convert.ToBoolean(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Shuffle: Shuffle = Convert.ToBoolean(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_TransitionTime: TransitionTime = Utilities.ToDateTime(Convert.ToInt32(propertyValue)); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_ParentalAdvisoryRating: ParentalAdvisoryRating = Convert.ToString(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_RadioFrequency: RadioFrequency = Convert.ToString(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_CurrentPicture: CurrentPicture = Convert.ToString(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_DiscWriter_ProgressPercentageChanged: ProgressPct = Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_DiscWriter_ProgressTimeChanged: ProgressTime = Convert.ToInt32(propertyValue); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_DiscWriter_SelectedFormat: Format = (DiscFormat)Convert.ToInt32(propertyValue); break;
 				}
 			}
 

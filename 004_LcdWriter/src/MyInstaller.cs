@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Configuration.Install;
 using System.Runtime.InteropServices;
 using LcdWriter.Shared;
@@ -48,10 +49,32 @@ namespace LcdWriter
 
         private void WriteLine(string text)
         {
+            lock (lockObj)
+            {
+                FileLogger.Log(FileLoggerLevel.Important, text);
+            }
         }
 
+        /// <summary>
+        /// Runs the framework's InstallUtil on the service beside this assembly, to install it or,
+        /// with /u, to remove it, and writes each line it prints to the log.
+        /// </summary>
         private void InstallUtil(bool install)
         {
+            string installUtil = Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "InstallUtil.exe");
+            string service = Path.Combine(Path.GetDirectoryName(typeof(SessionAggregator).Assembly.Location), "LcdWriterService.exe");
+
+            AsyncProcess process = new AsyncProcess(installUtil, string.Format("{0}\"{1}\"", install ? string.Empty : "/u ", service));
+            process.ProgressChanged += delegate(object sender, AProgressChangedEventArgs e) { WriteLine(e.Status); };
+            process.ProcessComplete += delegate(object sender, AProcessCompletedEventArgs e)
+            {
+                if (e.Error != null)
+                    WriteLine(e.Error.ToString());
+                foreach (string line in Convert.ToString(e.Result).Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                    WriteLine(line);
+            };
+            WriteLine("{0} {1}", installUtil, install ? "install" : "uninstall");
+            process.Run();
         }
 
         protected override void OnCommitted(IDictionary savedState)
@@ -73,6 +96,8 @@ namespace LcdWriter
             {
                 FileLogger.Log(FileLoggerLevel.Error, e.ToString());
             }
+            // installutil ends the process next: write out the log first
+            FileLogger.Flush();
         }
 
         public override void Install(IDictionary stateSaver)
@@ -96,6 +121,7 @@ namespace LcdWriter
             {
                 FileLogger.Log(FileLoggerLevel.Error, e.ToString());
             }
+            FileLogger.Flush();
 
             base.Uninstall(savedState);
         }

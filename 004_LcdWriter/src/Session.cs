@@ -36,7 +36,7 @@ namespace LcdWriter
 		public virtual void Close()
 		{
 			// keep a recorded TV session so a later session can reuse its details
-			if (currentSession == SessionState.RecordedTVSession)
+			if (currentSession == SessionState.PVR)
 				SessionAggregator.RemovedSessions[currentSession] = this;
 
 			SessionAggregator.Sessions.Remove(id);

@@ -33,9 +33,10 @@ namespace LcdWriter.Service
 
         protected override void OnStart (string[] args)
         {
-			server = new LcdWriterServer();
+			// The display loads the session settings before any client can open a session.
 			vfd = VacuumFluorescentDisplay.GetInstance();
 			vfd.Initialize();
+			server = new LcdWriterServer();
 		}
 
         protected override void OnStop()

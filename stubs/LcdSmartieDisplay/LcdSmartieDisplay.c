@@ -22,9 +22,13 @@ static unsigned char screen[MAX_ROWS][MAX_COLUMNS], chars[9][8];
 
 static void dump(void)
 {
+    /* Written beside the screen file and renamed over it, so a reader never sees half a screen. */
     const char *path = getenv("LCDSMARTIE_SCREEN");
-    FILE *f = fopen(path ? path : "/tmp/LcdSmartieDisplay.screen", "w");
-    if (!f)
+    char temp[4096];
+    FILE *f;
+    path = path ? path : "/tmp/LcdSmartieDisplay.screen";
+    snprintf(temp, sizeof temp, "%s.tmp", path);
+    if (!(f = fopen(temp, "w")))
         return;
     fprintf(f, "size: %dx%d\nstart: %s\nbacklight: %s\nbrightness: %d\ncontrast: %d\ndone: %d\n",
             columns, rows, start, backlight ? "on" : "off", brightness, contrast, done);
@@ -45,6 +49,7 @@ static void dump(void)
         fputc('\n', f);
     }
     fclose(f);
+    rename(temp, path);
 }
 
 const char *DISPLAYDLL_DriverName(void)

@@ -19,9 +19,13 @@ static unsigned char data, ddram[128], cgram[64], address, in_cgram, display_on;
 
 static void dump(void)
 {
+    /* Written beside the screen file and renamed over it, so a reader never sees half a screen. */
     const char *path = getenv("INPOUT32_SCREEN");
-    FILE *f = fopen(path ? path : "/tmp/inpout32.screen", "w");
-    if (!f)
+    char temp[4096];
+    FILE *f;
+    path = path ? path : "/tmp/inpout32.screen";
+    snprintf(temp, sizeof temp, "%s.tmp", path);
+    if (!(f = fopen(temp, "w")))
         return;
     fprintf(f, "display %s\n", display_on ? "on" : "off");
     for (int row = 0; row < 2; row++) {
@@ -43,6 +47,7 @@ static void dump(void)
     }
     fprintf(f, "instructions: %d\n", instructions);
     fclose(f);
+    rename(temp, path);
 }
 
 static void take(int is_data, unsigned char b)

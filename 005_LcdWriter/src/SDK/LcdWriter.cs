@@ -34,7 +34,7 @@ namespace LcdWriter.SDK
 
 
     /// <summary>
-    /// Unknown and Unassigned are separate members, 9 and 10.
+    /// Unknown and Unassigned are separate members, 9 and 10; the areas without an FS_ tag follow.
     /// </summary>
     public enum GlobalSessionState
     {
@@ -48,7 +48,10 @@ namespace LcdWriter.SDK
         DVD,
         Guide,
         Unknown,
-        Unassigned
+        Unassigned,
+        CDSession,
+        PhoneSession,
+        RecordingInProgress
     }
 
     /// <summary>
@@ -84,7 +87,7 @@ namespace LcdWriter.SDK
     public enum Transport
     {
         /// <summary>
-        /// Members are numbered 0 to 16 in order, so Transport.Play is 1 while
+        /// Members are numbered 0 to 21 in order, so Transport.Play is 1 while
         /// MEDIASTATUSPROPERTYTAG.MSPROPTAG_Play is 4097; converting between the two needs an
         /// explicit mapping, not a cast.
         /// </summary>
@@ -104,7 +107,12 @@ namespace LcdWriter.SDK
         PrevFrame,
         Next,
         NextFrame,
-        Unknown
+        Unknown,
+        Record,
+        SlideShowOn,
+        VideoStabOn,
+        Zoom,
+        VideoStabOff
     };
 
     /// <summary>
@@ -181,7 +189,19 @@ namespace LcdWriter.SDK
         MSPROPTAG_DiscWriter_SelectedFormat = 8238,
         MSPROPTAG_DiscWriter_ProgressTimeChanged = 8239,
         MSPROPTAG_DiscWriter_ProgressPercentageChanged = 8240,
-        MSPROPTAG_DiscWriter_Stop = 8241
+        MSPROPTAG_DiscWriter_Stop = 8241,
+        // Tags the status sink handles that have no number from the host; numbered after its last.
+        MSPROPTAG_ExternalSeek = 8242,
+        MSPROPTAG_Progress = 8243,
+        MSPROPTAG_ProgressTime = 8244,
+        MSPROPTAG_Record = 8245,
+        MSPROPTAG_SlideShowOn = 8246,
+        MSPROPTAG_VideoStabOn = 8247,
+        MSPROPTAG_Zoom = 8248,
+        MSPROPTAG_VideoStabOff = 8249,
+        MSPROPTAG_FS_CD = 8250,
+        MSPROPTAG_FS_PhoneCall = 8251,
+        MSPROPTAG_FS_RecordingInProgress = 8252
     } ;
 
     /// <summary>
