@@ -77,8 +77,15 @@ namespace SageLcdWriter
 
             using (Process myProc = Process.GetCurrentProcess())
             {
-                myProc.MinWorkingSet = (IntPtr)500000;
-                myProc.MaxWorkingSet = (IntPtr)800000;
+                try
+                {
+                    myProc.MinWorkingSet = (IntPtr)500000;
+                    myProc.MaxWorkingSet = (IntPtr)800000;
+                }
+                catch (System.ComponentModel.Win32Exception)
+                {
+                    // the working set is only a hint; Mono cannot set it
+                }
             }
             try
             {
@@ -238,7 +245,7 @@ namespace SageLcdWriter
                                 if (!recTracker.ContainsKey(epgId))
                                 {
                                     //add new Tracker
-                                    SessionStatusTracker tracker = new SessionStatusTracker(NextId, SessionState.RecordingTV);
+                                    SessionStatusTracker tracker = new SessionStatusTracker(NextId, SessionState.Recording);
                                     XmlNode title = show["title"];
                                     if (title != null)
                                         tracker.MediaName = title.InnerText;
@@ -348,32 +355,32 @@ namespace SageLcdWriter
                             {
                                 switch (tracker.State)
                                 {
-                                    case LcdWriter.SDK.SessionState.RecordedTVPlaying:
+                                    case LcdWriter.SDK.SessionState.PVR:
                                         //Recorded TV Playing
                                         Client.FPWriter.RecordedTVSession(tracker.CurrentTransport, tracker.MediaName, tracker.MediaDuration, tracker.MediaTime, string.Empty, tracker.Id);
                                         break;
-                                    case LcdWriter.SDK.SessionState.PlayingMusic:
+                                    case LcdWriter.SDK.SessionState.StreamingContentAudio:
                                         //musicSession
                                         Client.FPWriter.MusicSession(tracker.CurrentTransport, 0, 0, tracker.MediaDuration, tracker.MediaTime, tracker.ArtistName, tracker.MediaName, tracker.SubtitleName, false, false, false, tracker.Id);
                                         break;
-                                    case LcdWriter.SDK.SessionState.PlayingVideo:
+                                    case LcdWriter.SDK.SessionState.StreamingContentVideo:
                                         //Video Playing
                                         Client.FPWriter.VideoSession(tracker.CurrentTransport, tracker.MediaName, tracker.MediaDuration, tracker.MediaTime, tracker.Id);
                                         break;
-                                    case LcdWriter.SDK.SessionState.PlayingDVD:
+                                    case LcdWriter.SDK.SessionState.DVD:
                                         //dvdSession
                                         if (string.IsNullOrEmpty(tracker.SubtitleName))
                                             tracker.SubtitleName = "DVD";
 
                                         Client.FPWriter.DvdSession(tracker.CurrentTransport, -1, -1, tracker.MediaTime, tracker.MediaDuration, tracker.MediaTime, 0, tracker.SubtitleName, string.Empty, tracker.Id);
                                         break;
-                                    case LcdWriter.SDK.SessionState.ViewingPhotos:
+                                    case LcdWriter.SDK.SessionState.Photos:
                                         //PicturesSession
                                         Client.FPWriter.PicturesSession(tracker.CurrentTransport, tracker.MediaTime, tracker.MediaName, tracker.Id);
                                         break;
-                                    case SessionState.Browsing:
+                                    case SessionState.None:
                                         //GlobalSession
-                                        Client.FPWriter.GlobalSession(GlobalSessionState.GlobalStandby, false, 0, false, false, false, tracker.Id);
+                                        Client.FPWriter.GlobalSession(GlobalSessionState.Home, false, 0, false, false, false, tracker.Id);
                                         break;
                                 }
                             }
@@ -447,7 +454,7 @@ namespace SageLcdWriter
         private void TranslateSageStateToMCState(Dictionary<string, string> aCurrentState)
         {
             SessionStatusTracker tracker = null;
-            SessionState playerType = SessionState.UnKnown;
+            SessionState playerType = SessionState.Unknown;
             string sType = string.Empty;
             string sShow = string.Empty;
             string sEpisode = string.Empty;
@@ -483,20 +490,20 @@ namespace SageLcdWriter
                 case "nothing":
                     break;
                 case "tv":
-                    playerType = SessionState.RecordedTVPlaying;
+                    playerType = SessionState.PVR;
                     break;
                 case "music":
-                    playerType = SessionState.PlayingMusic;
+                    playerType = SessionState.StreamingContentAudio;
                     break;
                 case "dvd":
-                    playerType = SessionState.PlayingDVD;
+                    playerType = SessionState.DVD;
                     break;
                 case "video":
-                    playerType = SessionState.PlayingVideo;
+                    playerType = SessionState.StreamingContentVideo;
                     break;
             }
 
-            if (playerType != SessionState.UnKnown)
+            if (playerType != SessionState.Unknown)
             {
                 if (sessTracker.ContainsKey(playerType))
                 {
@@ -541,7 +548,7 @@ namespace SageLcdWriter
                 List<SessionState> aDel = new List<SessionState>();
                 foreach (SessionState playType in sessTracker.Keys)
                 {
-                    if (playType != playerType && playType != SessionState.Browsing)
+                    if (playType != playerType && playType != SessionState.None)
                     {
                         aDel.Add(playType);
                         if (ss.PublishStatus)
@@ -555,9 +562,9 @@ namespace SageLcdWriter
 
         private void AddGlobalSession()
         {
-            if (!sessTracker.ContainsKey(SessionState.Browsing))
+            if (!sessTracker.ContainsKey(SessionState.None))
             {
-                sessTracker.Add(SessionState.Browsing, new SessionStatusTracker(NextId, SessionState.Browsing));
+                sessTracker.Add(SessionState.None, new SessionStatusTracker(NextId, SessionState.None));
             }
         }
         #endregion
@@ -570,12 +577,12 @@ namespace SageLcdWriter
             {
                 if (!_sageRunning)
                 {
-                    if (!sessTracker.ContainsKey(SessionState.Browsing))
+                    if (!sessTracker.ContainsKey(SessionState.None))
                     {
                         AddGlobalSession();
                     }
                     if (ss.DisableAreo)
-                        BaseSettings.EnableAero(AeroMode.Disabled);
+                        BaseSettings.EnableAero(AeroMode.DISABLECOMPOSITION);
                     if (ss.PollClient)
                     {
                         pollTimer.Change(ss.PollInterval, ss.PollInterval);
@@ -593,7 +600,7 @@ namespace SageLcdWriter
                 pollTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 _sageRunning = false;
                 if (ss.DisableAreo)
-                    BaseSettings.EnableAero(AeroMode.Enabled);
+                    BaseSettings.EnableAero(AeroMode.ENABLECOMPOSITION);
                 try
                 {
                     if (ss.PublishStatus)
