@@ -29,11 +29,11 @@ namespace LcdWriter.Tests
         }
 
         /// <summary>
-        /// Sets a value of the settings' root key; null removes it.
+        /// Sets a value of the settings' root key, or of one of its subkeys; null removes it.
         /// </summary>
-        public static void Set(string name, string value)
+        public static void Set(string name, string value, string subKey = null)
         {
-            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(SessionTracker.BASE_KEY))
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(subKey == null ? SessionTracker.BASE_KEY : SessionTracker.BASE_KEY + "\\" + subKey))
             {
                 if (value == null)
                     key.DeleteValue(name, false);
