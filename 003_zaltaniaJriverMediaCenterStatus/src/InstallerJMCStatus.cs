@@ -36,6 +36,8 @@ namespace zaltania.JriverMediaCenterStatus
       {
         FileLogger.Log(FileLoggerLevel.Error, ex.ToString());
       }
+      // installutil ends the process next: write out the log first
+      FileLogger.Flush();
     }
 
     public override void Uninstall(System.Collections.IDictionary savedState)
@@ -52,6 +54,7 @@ namespace zaltania.JriverMediaCenterStatus
       {
         FileLogger.Log(FileLoggerLevel.Error, ex.ToString());
       }
+      FileLogger.Flush();
 
       base.Uninstall(savedState);
     }
