@@ -18,14 +18,7 @@ namespace LcdWriter.Tests
             TestSettings.Load();
         }
 
-        private static MceSession Send(SessionAggregator sink, params object[] tagsAndValues)
-        {
-            var session = (MceSession)sink.CreateSession();
-            Change(session, tagsAndValues);
-            return session;
-        }
-
-        private static void Change(MceSession session, params object[] tagsAndValues)
+        internal static MceSession Send(SessionAggregator sink, params object[] tagsAndValues)
         {
             var tags = new MEDIASTATUSPROPERTYTAG[tagsAndValues.Length / 2];
             var values = new object[tags.Length];
@@ -34,7 +27,9 @@ namespace LcdWriter.Tests
                 tags[i] = (MEDIASTATUSPROPERTYTAG)tagsAndValues[2 * i];
                 values[i] = tagsAndValues[2 * i + 1];
             }
+            var session = (MceSession)sink.CreateSession();
             session.MediaStatusChange(tags, values);
+            return session;
         }
 
         /// <summary>
@@ -103,11 +98,9 @@ namespace LcdWriter.Tests
     {
         private readonly SessionAggregator sink = MediaStatusSinkTests.Sink();
 
-        private MceSession Send(MEDIASTATUSPROPERTYTAG tag, object value)
+        private MceSession Send(params object[] tagsAndValues)
         {
-            var session = (MceSession)sink.CreateSession();
-            session.MediaStatusChange(new[] { tag }, new[] { value });
-            return session;
+            return MediaStatusSinkTests.Send(sink, tagsAndValues);
         }
 
         [Theory]
@@ -177,9 +170,8 @@ namespace LcdWriter.Tests
         [Fact]
         public void A_recorded_TV_session_takes_the_missing_details_of_the_last_one_closed()
         {
-            MceSession first = Send(MEDIASTATUSPROPERTYTAG.MSPROPTAG_PVR, true);
-            first.MediaStatusChange(new[] { MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaTime, MEDIASTATUSPROPERTYTAG.MSPROPTAG_ParentalAdvisoryRating },
-                new object[] { 3600, "PG" });
+            MceSession first = Send(MEDIASTATUSPROPERTYTAG.MSPROPTAG_PVR, true,
+                MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaTime, 3600, MEDIASTATUSPROPERTYTAG.MSPROPTAG_ParentalAdvisoryRating, "PG");
             first.Close();
 
             MceSession next = Send(MEDIASTATUSPROPERTYTAG.MSPROPTAG_PVR, true);
