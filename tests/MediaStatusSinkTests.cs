@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using LcdWriter.SDK;
 using LcdWriter.Shared;
+using ROOT.WMI;
 using Xunit;
 
 namespace LcdWriter.Tests
@@ -76,6 +77,22 @@ namespace LcdWriter.Tests
                 recording.Close();
                 home.Close();
                 ServiceTests.WaitFor(() => ServiceTests.FileBasedShows(before, "Media Center", ""));
+            });
+        }
+
+        [Fact]
+        public void Each_sink_recording_lights_the_REC_LED_until_it_closes()
+        {
+            ServiceTests.WithService("LcdWriter.NoDisplay.RecLed, LcdWriterNoDisplay", () =>
+            {
+                SessionAggregator sink = Sink();
+                for (int i = 0; i < 2; i++)
+                {
+                    MceSession recording = Send(sink, MEDIASTATUSPROPERTYTAG.MSPROPTAG_Recording, true, MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaName, "News");
+                    ServiceTests.WaitFor(() => File.ReadAllText(WMIAcpiPlatform.LedStateFile) == "1");
+                    recording.Close();
+                    ServiceTests.WaitFor(() => File.ReadAllText(WMIAcpiPlatform.LedStateFile) == "0");
+                }
             });
         }
     }

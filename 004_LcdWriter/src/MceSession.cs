@@ -424,9 +424,6 @@ namespace LcdWriter
 		#region Overrides
 		public override void Close()
 		{
-			if (recording)
-				SessionAggregator.Client.FPWriter.RecordingDecrement();
-
 			// if there is a global session
 			// set static variable -- remove session
 			if (IsGlobalSession)

@@ -1,6 +1,7 @@
 /*
- * Process-wide count of the recordings in progress, raised by RecordingIncrement and lowered by
- * RecordingDecrement or the close of a "Recording" session; safe to use from any thread.
+ * Process-wide count of the recordings in progress, raised by RecordingIncrement and lowered when
+ * a "Recording" session closes (or by RecordingDecrement, for a recording without one); safe to
+ * use from any thread.
  */
 using System.Threading;
 
