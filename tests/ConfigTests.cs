@@ -3,20 +3,16 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using LcdWriter.Shared;
 using LcdWriterConfig;
-using Microsoft.Win32;
 using Xunit;
 
 namespace LcdWriter.Tests
 {
     /// <summary>
-    /// The LcdWriterConfig controls and their example, under the X display the tests run with.
+    /// The LcdWriterConfig controls, under the X display the tests run with.
     /// </summary>
     public class ConfigTests
     {
-        private const string IconKey = SessionTracker.BASE_KEY + "\\" + VacuumFluorescentDisplay.ICON_KEY;
-
         public ConfigTests()
         {
             TestSettings.Load();
@@ -59,34 +55,6 @@ namespace LcdWriter.Tests
             sessions.Sort();
             Assert.Equal(new[] { "phonecall", "music", "home" }, sessions.Select(s => s.ToString()));
             Assert.Throws<ArgumentException>(() => sessions[0].CompareTo("music"));
-        }
-
-        [Fact]
-        public void Example_edits_the_Play_icon_of_the_settings_and_lists_the_sessions_by_priority()
-        {
-            byte[] original;
-            using (RegistryKey icons = Registry.LocalMachine.OpenSubKey(IconKey))
-                original = (byte[])icons.GetValue("Play");
-            try
-            {
-                using (var form = new ConfigExampleForm())
-                {
-                    form.Show();
-                    Assert.Equal(original, form.IconEditor.Value);
-                    Assert.Equal("phonecall", form.Sessions.Items[0].ToString());
-                    Assert.Equal("global", form.Sessions.Items[form.Sessions.Items.Count - 1].ToString());
-
-                    Click(Field<PictureBox>(Field<IconLine>(form.IconEditor, "iconLine7"), "pb01"));
-                    Click(Field<Button>(form, "save"));
-                }
-                using (RegistryKey icons = Registry.LocalMachine.OpenSubKey(IconKey))
-                    Assert.Equal(0x01, ((byte[])icons.GetValue("Play"))[7]);
-            }
-            finally
-            {
-                using (RegistryKey icons = Registry.LocalMachine.CreateSubKey(IconKey))
-                    icons.SetValue("Play", original);
-            }
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using LcdWriter.SDK;
 using LcdWriter.Shared;
@@ -94,6 +96,21 @@ namespace LcdWriter.Tests
                     ServiceTests.WaitFor(() => File.ReadAllText(WMIAcpiPlatform.LedStateFile) == "0");
                 }
             });
+        }
+
+        [Fact]
+        public void Installutil_runs_MyInstaller_up_to_the_COM_registration_and_logs_it()
+        {
+            using (Process install = Process.Start(new ProcessStartInfo("mono", "/usr/lib/mono/4.5/installutil.exe LcdWriter.MediaStatusSink.dll") { WorkingDirectory = TestSettings.Bin, UseShellExecute = false }))
+            {
+                int id = install.Id;
+                install.WaitForExit();
+                string log = File.ReadAllText(Directory.GetFiles(BaseSettings.DataPath, "*_" + id + ".log").Single());
+                Assert.Contains(" : Start", log);
+                // Mono has no COM registration: the step the installer reached is logged with its error.
+                Assert.Contains("RegistrationServices.RegisterAssembly", log);
+                Assert.Contains("at LcdWriter.MyInstaller.OnCommitted", log);
+            }
         }
     }
 }

@@ -51,6 +51,11 @@ namespace LcdWriter.Tests
             process.WaitForExit();
         }
 
+        private static string Read(string file)
+        {
+            return File.Exists(file) ? File.ReadAllText(file).Trim() : string.Empty;
+        }
+
         private static long Ms(DateTime time)
         {
             return (long)(time - new DateTime(1970, 1, 1)).TotalMilliseconds;
@@ -79,6 +84,11 @@ namespace LcdWriter.Tests
             Playing("music", "Album", "Intro", "Band", "play", 42, 190);
             File.WriteAllText(recordingsFile, "<sageShowInfo><showList/></sageShowInfo>");
 
+            // What the kernel32 and user32 stand-ins keep of the away mode and the shutdown block.
+            const string awayMode = "/tmp/kernel32.executionstate", shutdownBlock = "/tmp/user32.shutdownblock";
+            File.Delete(awayMode);
+            File.Delete(shutdownBlock);
+
             string[] before = Directory.GetFiles(BaseSettings.DataPath, "*.txt");
             ServiceTests.WithService("LcdWriter.NoDisplay.FileBased, LcdWriterNoDisplay", () =>
             {
@@ -99,8 +109,10 @@ namespace LcdWriter.Tests
                     File.WriteAllText(recordingsFile, "<sageShowInfo><channelList><channel channelId=\"12\"><channelNumber>7</channelNumber></channel></channelList>" +
                         "<showList><show epgId=\"EP1\"><title>News</title><airing channelId=\"12\"/></show></showList></sageShowInfo>");
                     ServiceTests.WaitFor(() => ServiceTests.FileBasedShows(before, "Ch:7 News", "WriteCustomChar: Record| "));
+                    ServiceTests.WaitFor(() => Read(awayMode) == "80000040" && Read(shutdownBlock).EndsWith(" SageTV is currently recording"));
                     File.WriteAllText(recordingsFile, "<sageShowInfo><showList/></sageShowInfo>");
                     ServiceTests.WaitFor(() => ServiceTests.FileBasedShows(before, "Home", ""));
+                    ServiceTests.WaitFor(() => Read(awayMode) == "80000000" && Read(shutdownBlock) == "");
 
                     // SageTV ends: its sessions close.
                     Stop(sagetv);
@@ -123,6 +135,9 @@ namespace LcdWriter.Tests
             TestSettings.Set("HostWriterInForm", "true", Sage);
             TestSettings.Set("writer", "LcdWriter.NoDisplay.FileBased, LcdWriterNoDisplay");
 
+            string defaultMap = Path.Combine(SageForms.KeyFilePath, "default.xml");
+            File.Delete(defaultMap);
+
             string[] before = Directory.GetFiles(BaseSettings.DataPath, "*.txt");
             Process tray = Start("mono", "SageLcdWriter.exe");
             try
@@ -132,7 +147,7 @@ namespace LcdWriter.Tests
                 ServiceTests.WaitFor(() => client.FPWriter != null);
                 client.FPWriter.DiscWriterSession(DiscFormat.DataDVD, 10, 42, "disc");
                 ServiceTests.WaitFor(() => ServiceTests.FileBasedShows(before, "Writing DVD", "Progress: 42%"));
-                Assert.True(File.Exists(Path.Combine(SageForms.KeyFilePath, "default.xml")));
+                Assert.True(File.Exists(defaultMap));
 
                 // A second copy does not start: it hosts no second display.
                 string[] hosted = Directory.GetFiles(BaseSettings.DataPath, "*.txt");
@@ -230,12 +245,14 @@ namespace LcdWriter.Tests
         public void A_program_without_its_own_key_map_gets_the_default_map_once_that_is_loaded()
         {
             string own = Path.Combine(SageForms.KeyFilePath, "testplayer.xml");
-            File.Copy(Path.Combine(TestSettings.Bin, "KeyMaps", "default.xml"), Path.Combine(SageForms.KeyFilePath, "default.xml"), true);
             BaseSettings.SerializeXml(own, new ProcessKeyMap { ProcessName = "testplayer" });
             try
             {
                 using (var form = new SageInfoForm())
                 {
+                    // The default map is the one the program copies from its folder.
+                    Environment.CurrentDirectory = TestSettings.Bin;
+                    Call(form, "CopyKeyMaps");
                     Assert.Null(Call(form, "GetKeyMap", "otherplayer"));
                     Assert.Equal("testplayer", ((ProcessKeyMap)Call(form, "GetKeyMap", "testplayer")).ProcessName);
 
@@ -314,10 +331,10 @@ namespace LcdWriter.Tests
 
                     // Edit Map with nothing selected asks for a selection instead of opening the map.
                     list.ClearSelected();
-                    bool editorOpened = false;
-                    WhenOpen(f => f != maps, f => { editorOpened = f is EditProcessMap; f.Close(); });
+                    string prompt = null;
+                    WhenOpen(f => f != maps, f => { prompt = f is EditProcessMap ? "editor" : Field<string>(f, "msgbox_text"); f.Close(); });
                     Field<Button>(maps, "btnEditMap").PerformClick();
-                    Assert.False(editorOpened);
+                    Assert.Equal("Please select a map", prompt);
                 }
             }
             finally

@@ -89,6 +89,7 @@ namespace LcdWriter.Tests
         {
             // RecLed is internal: the service creates it by name, as here.
             ILcdWriter led = (ILcdWriter)typeof(FileBased).Assembly.CreateInstance("LcdWriter.NoDisplay.RecLed");
+            WMIAcpiPlatform.GetInstances()[0].SetLEDState(1);
             led.Init();
             Assert.Equal(0u, WMIAcpiPlatform.LedState);
 
