@@ -55,26 +55,31 @@ namespace LcdWriter
             }
         }
 
-        /// <summary>
-        /// Runs the framework's InstallUtil on the service beside this assembly, to install it or,
-        /// with /u, to remove it, and writes each line it prints to the log.
-        /// </summary>
+        // Runs the framework's InstallUtil on the service beside this assembly, to install it or,
+        // with /u, to remove it, and writes each line it prints to the log.
         private void InstallUtil(bool install)
         {
             string installUtil = Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "InstallUtil.exe");
             string service = Path.Combine(Path.GetDirectoryName(typeof(SessionAggregator).Assembly.Location), "LcdWriterService.exe");
 
             AsyncProcess process = new AsyncProcess(installUtil, string.Format("{0}\"{1}\"", install ? string.Empty : "/u ", service));
-            process.ProgressChanged += delegate(object sender, AProgressChangedEventArgs e) { WriteLine(e.Status); };
-            process.ProcessComplete += delegate(object sender, AProcessCompletedEventArgs e)
-            {
-                if (e.Error != null)
-                    WriteLine(e.Error.ToString());
-                foreach (string line in Convert.ToString(e.Result).Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
-                    WriteLine(line);
-            };
+            process.ProgressChanged += new AProgressChangedEventHandler(process_ProgressChanged);
+            process.ProcessComplete += new AProcessCompletedEventHandler(process_ProcessComplete);
             WriteLine("{0} {1}", installUtil, install ? "install" : "uninstall");
             process.Run();
+        }
+
+        private void process_ProgressChanged(object sender, AProgressChangedEventArgs e)
+        {
+            WriteLine(e.Status);
+        }
+
+        private void process_ProcessComplete(object sender, AProcessCompletedEventArgs e)
+        {
+            if (e.Error != null)
+                WriteLine(e.Error.ToString());
+            foreach (string line in Convert.ToString(e.Result).Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+                WriteLine(line);
         }
 
         protected override void OnCommitted(IDictionary savedState)

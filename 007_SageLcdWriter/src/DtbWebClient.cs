@@ -1,6 +1,3 @@
-/*
- * A WebClient that signs in to the Sage web server with the configured user name and password.
- */
 using System.Net;
 
 namespace SageLcdWriter

@@ -1,8 +1,3 @@
-/*
- * Edits one key map: the program it is for, triple tap, and the action of each remote key (pick a
- * key on the left, edit its action on the right). A new map is made when none is given; OK hands
- * the edited copy back through Map, Cancel leaves the given one as it was.
- */
 using System;
 using System.IO;
 using System.Windows.Forms;

@@ -1,6 +1,3 @@
-/*
- * One key press with its modifiers, sent to the foreground window as key-down and key-up events.
- */
 using System;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;

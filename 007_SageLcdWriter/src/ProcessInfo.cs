@@ -1,8 +1,3 @@
-/*
- * Watches for a program, by its executable name, and tells when it starts and when it ends: the
- * running processes are checked once a second, and a change from none to some raises Started, from
- * some to none Terminated. A program already running when the watch begins raises nothing.
- */
 using System;
 using System.Diagnostics;
 using System.IO;

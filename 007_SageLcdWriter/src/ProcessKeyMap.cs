@@ -1,7 +1,3 @@
-/*
- * A remote-key map for one program (or "default"): for each remote key the action to carry out when
- * that program is in front. Saved as KeyFilePath\<ProcessName>.xml with XmlSerializer.
- */
 using System;
 using System.Windows.Forms;
 using LcdWriter.SDK;

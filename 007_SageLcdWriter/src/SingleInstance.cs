@@ -1,7 +1,3 @@
-/*
- * Keeps one copy of the program running: the first copy holds a lock on a file in the temporary
- * folder until it is disposed (or ends), and a second copy fails to take it.
- */
 using System;
 using System.IO;
 

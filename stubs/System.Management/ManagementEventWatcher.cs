@@ -21,22 +21,12 @@ namespace System.Management
 
     public class EventArrivedEventArgs : EventArgs
     {
-        public EventArrivedEventArgs(ManagementBaseObject newEvent)
-        {
-            NewEvent = newEvent;
-        }
-
-        public ManagementBaseObject NewEvent { get; private set; }
+        public ManagementBaseObject NewEvent { get; }
     }
 
     public class ManagementBaseObject
     {
-        public ManagementBaseObject(PropertyDataCollection properties)
-        {
-            Properties = properties;
-        }
-
-        public PropertyDataCollection Properties { get; private set; }
+        public PropertyDataCollection Properties { get; }
     }
 
     public class PropertyDataCollection : Dictionary<string, PropertyData>
@@ -45,12 +35,7 @@ namespace System.Management
 
     public class PropertyData
     {
-        public PropertyData(object value)
-        {
-            Value = value;
-        }
-
-        public object Value { get; private set; }
+        public object Value { get; }
     }
 
     public class ManagementEventWatcher : IDisposable
