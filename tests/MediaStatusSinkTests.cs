@@ -101,7 +101,7 @@ namespace LcdWriter.Tests
         [Fact]
         public void Installutil_runs_MyInstaller_up_to_the_COM_registration_and_logs_it()
         {
-            using (Process install = Process.Start(new ProcessStartInfo("mono", "/usr/lib/mono/4.5/installutil.exe LcdWriter.MediaStatusSink.dll") { WorkingDirectory = TestSettings.Bin, UseShellExecute = false }))
+            using (Process install = SageLcdWriterTests.Start("mono", "/usr/lib/mono/4.5/installutil.exe LcdWriter.MediaStatusSink.dll"))
             {
                 int id = install.Id;
                 install.WaitForExit();

@@ -39,7 +39,7 @@ namespace LcdWriter.Tests
             return port;
         }
 
-        private static Process Start(string program, string arguments)
+        internal static Process Start(string program, string arguments)
         {
             return Process.Start(new ProcessStartInfo(program, arguments) { WorkingDirectory = TestSettings.Bin, UseShellExecute = false });
         }
