@@ -100,6 +100,50 @@ namespace LcdWriter.Tests
             });
         }
 
+        [Theory]
+        [InlineData("LcdWriter.NoDisplay.FileBased, LcdWriterNoDisplay")]
+        [InlineData("LcdWriter.NoDisplay.Fake320B, LcdWriterNoDisplay")]
+        [InlineData("LcdWriter.HD44780.HD44780, HD44780")]
+        [InlineData("LcdWriter.COMPort.M320BDisplay, LcdWriterCOMPort")]
+        [InlineData("LcdWriter.COMPort.VlsLisMCE, LcdWriterCOMPort")]
+        public void A_scrolling_row_shorter_than_the_display_is_set_and_a_scrolling_row_revised_with_text_of_its_length(string writer)
+        {
+            using (var lcd = (ILcdWriter)Activator.CreateInstance(Type.GetType(writer, true)))
+            {
+                lcd.SetString(0, "Intro", true, " * ", 0, 0);
+                lcd.SetString(1, "A rather long introduction", true, " * ", 0, 0);
+                lcd.ReviseString(1, "A rather long conclusions");
+                lcd.Render();
+                lcd.Render();
+            }
+        }
+
+        [Theory]
+        [InlineData("LcdWriter.COMPort.M320BDisplay, LcdWriterCOMPort")]
+        [InlineData("LcdWriter.COMPort.VlsLisMCE, LcdWriterCOMPort")]
+        public void A_serial_writer_whose_port_did_not_open_opens_it_again_at_the_next_Init(string writer)
+        {
+            TestSettings.Set("CleanupOnStandby", "false");
+            TextWriter console = Console.Out;
+            var printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                using (var lcd = (ILcdWriter)Activator.CreateInstance(Type.GetType(writer, true)))
+                {
+                    lcd.Init();
+                    lcd.Init();
+                }
+            }
+            finally
+            {
+                Console.SetOut(console);
+                TestSettings.Set("CleanupOnStandby", null);
+            }
+            // each Init prints the error of its own attempt to open the port
+            Assert.Equal(2, printed.ToString().Split(new[] { "at System.IO.Ports.SerialPort.Open ()" }, StringSplitOptions.None).Length - 1);
+        }
+
         [Fact]
         public void HD44780_rows_take_icon_characters_and_padding_and_a_long_row_scrolls_then_rests_at_its_start()
         {

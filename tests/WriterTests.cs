@@ -48,22 +48,23 @@ namespace LcdWriter.Tests
         }
 
         [Fact]
-        public void A_scrolling_row_moves_one_column_a_render_through_line_and_separator_then_stops_at_the_start()
+        public void A_scrolling_row_moves_one_column_a_render_through_line_and_separator_repeats_then_stops_at_the_start()
         {
             const string text = "ABCDEFGHIJKLMNOPQRSTUVWXY";
             string[] lines = OutputOf(() => new FileBased(), w =>
             {
-                w.SetString(0, text, true, " * ", 0, 0);
+                // one repeat, which the static second row, redrawn at every render, does not use up
+                w.SetString(0, text, true, " * ", 0, 1);
                 w.SetString(1, "x", false, string.Empty, 0, 0);
-                for (int i = 0; i < 40; i++)
+                for (int i = 0; i < 70; i++)
                     w.Render();
             });
 
             string[] rowOne = lines.Where((l, i) => i > 0 && lines[i - 1] == "SetRow: 0").ToArray();
             string scroll = text + " * " + text;
-            for (int pos = 0; pos < 28; pos++)
-                Assert.Equal(scroll.Substring(pos, 20), rowOne[pos]);
-            Assert.All(rowOne.Skip(28), l => Assert.Equal(text.Substring(0, 20), l));
+            for (int pos = 0; pos < 56; pos++)
+                Assert.Equal(scroll.Substring(pos % 28, 20), rowOne[pos]);
+            Assert.All(rowOne.Skip(56), l => Assert.Equal(text.Substring(0, 20), l));
         }
 
         [Fact]

@@ -392,6 +392,7 @@ namespace LcdWriter.COMPort
                     catch (Exception e)
                     {
                         Console.WriteLine(e.ToString());
+                        port = null; // the next Init tries again
                         Thread.Sleep(100);  //this will lock the thread a little while until the port becommes available
 
                     }
@@ -421,7 +422,7 @@ namespace LcdWriter.COMPort
                     {
                         if (currrentRepeat >= totalRepeat) Lines[y].scrollable = false;
                         Lines[y].pos = 0;
-                        currrentRepeat++;
+                        if (Lines[y].scrollable) currrentRepeat++; // a static row repeats nothing
                     }
 
                     if (Lines[y].line.Length > columns)
@@ -544,13 +545,13 @@ namespace LcdWriter.COMPort
 
             int length;
 
-            length = Lines[index].line.Length;
-            Lines[index].line = buffer.Substring(0, length);
+            length = Lines[index].line.Length; // of a scrolling row, with its separator and wrap
+            Lines[index].line = buffer.Substring(0, Math.Min(length, buffer.Length));
 
             if (Lines[index].scrollable)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, columns);
+                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
             }
         }
 
@@ -567,7 +568,7 @@ namespace LcdWriter.COMPort
             if (scroll)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, columns);
+                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                 totalRepeat = repeat;
                 currrentRepeat = 0;
             }
@@ -704,7 +705,8 @@ namespace LcdWriter.COMPort
                 _reDetect.Close();
                 _reDetect = null;
             }
-            return errors.Count > 0 ? errors[0] : found;
+            // a port that failed to open does not hide the one found on another
+            return errors.Count > 0 && found == String.Empty ? errors[0] : found;
         }
 
         #endregion

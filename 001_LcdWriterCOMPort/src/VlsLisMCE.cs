@@ -243,6 +243,7 @@ namespace LcdWriter.COMPort
                     catch (Exception e)
                     {
                         Console.WriteLine(e.ToString());
+                        port = null; // the next Init tries again
                         Thread.Sleep(100);  //this will lock the thread a little while until the port becommes available
                     }
                 }
@@ -271,7 +272,7 @@ namespace LcdWriter.COMPort
                     {
                         if (currrentRepeat >= totalRepeat) Lines[y].scrollable = false;
                         Lines[y].pos = 0;
-                        currrentRepeat++;
+                        if (Lines[y].scrollable) currrentRepeat++; // a static row repeats nothing
                     }
 
                     if (Lines[y].line.Length > columns)
@@ -352,13 +353,13 @@ namespace LcdWriter.COMPort
         {
             int length;
 
-            length = Lines[index].line.Length;
-            Lines[index].line = buffer.Substring(0, length);
+            length = Lines[index].line.Length; // of a scrolling row, with its separator and wrap
+            Lines[index].line = buffer.Substring(0, Math.Min(length, buffer.Length));
 
             if (Lines[index].scrollable)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, columns);
+                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
             }
         }
 
@@ -373,7 +374,7 @@ namespace LcdWriter.COMPort
             if (scroll)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, columns);
+                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                 totalRepeat = repeat;
                 currrentRepeat = 0;
             }

@@ -258,7 +258,11 @@ namespace LcdWriter.NoDisplay
 								this.Lines[row].scrollable = false;
 							}
 							this.Lines[row].pos = 0;
-							this.currrentRepeat++;
+							if(this.Lines[row].scrollable)
+							{
+								// a static row repeats nothing
+								this.currrentRepeat++;
+							}
 						}
 						if(this.Lines[row].line.Length > this.columns)
 						{
@@ -378,15 +382,16 @@ namespace LcdWriter.NoDisplay
 			{
 				return;
 			}
+			// of a scrolling row, with its separator and wrap
 			int length = this.Lines[index].line.Length;
-			this.Lines[index].line = buffer.Substring(0, length);
+			this.Lines[index].line = buffer.Substring(0, Math.Min(length, buffer.Length));
 			if(this.Lines[index].scrollable)
 			{
 				LCD_Line separated = this.Lines[index];
 				separated.line += this.Lines[index].sep;
 				LCD_Line wrapped = this.Lines[index];
 				string text;
-				wrapped.line = (text = (wrapped.line + this.Lines[index].line.Substring(0, this.columns)));
+				wrapped.line = (text = (wrapped.line + this.Lines[index].line.Substring(0, Math.Min(this.columns, this.Lines[index].line.Length))));
 				this.Lines[index].line = text;
 			}
 		}
@@ -407,7 +412,7 @@ namespace LcdWriter.NoDisplay
 				separated.line += this.Lines[index].sep;
 				LCD_Line wrapped = this.Lines[index];
 				string line;
-				wrapped.line = (line = (wrapped.line + this.Lines[index].line.Substring(0, this.columns)));
+				wrapped.line = (line = (wrapped.line + this.Lines[index].line.Substring(0, Math.Min(this.columns, this.Lines[index].line.Length))));
 				this.Lines[index].line = line;
 				this.totalRepeat = repeat;
 				this.currrentRepeat = 0;

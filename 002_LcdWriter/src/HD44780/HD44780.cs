@@ -83,6 +83,7 @@ namespace LcdWriter.HD44780 {
 				
 		// Exit when destroy
 		~HD44780() {
+			if(port == null) return; // the constructor failed before the port was made
 			this.LoadInstruction(Clear_Display);
 			this.LoadInstruction((byte)(Set_Display + Display_Off + Cursor_Off + Blink_Off));
 		}
@@ -179,7 +180,7 @@ namespace LcdWriter.HD44780 {
 								Lines[i].scrollable = false;
 							}
 							Lines[i].pos = 0;
-							currrentRepeat++;
+							if(Lines[i].scrollable) currrentRepeat++; // a static row repeats nothing
 						}
 						if(Lines[i].line.Length > columns)
 							buf = Lines[i].line.Substring(Lines[i].pos, columns);
@@ -243,13 +244,13 @@ namespace LcdWriter.HD44780 {
 		// LCDReviseString : update line buffer
 		public void ReviseString(int index, string buffer) 
 		{
-			int len = Lines[index].line.Length;
-				Lines[index].line = buffer.Substring(0, len);
+			int len = Lines[index].line.Length; // of a scrolling row, with its separator and wrap
+				Lines[index].line = buffer.Substring(0, System.Math.Min(len, buffer.Length));
 			if(Lines[index].scrollable) 
 			{
 				string buff;
 				Lines[index].line += Lines[index].sep;
-				Lines[index].line = buff = Lines[index].line + Lines[index].line.Substring(0, columns);
+				Lines[index].line = buff = Lines[index].line + Lines[index].line.Substring(0, System.Math.Min(columns, Lines[index].line.Length));
 			}
 		}
 		
@@ -312,7 +313,7 @@ namespace LcdWriter.HD44780 {
 			{
 				string buff;
 				Lines[index].line += this.Lines[index].sep;
-				Lines[index].line = buff = Lines[index].line + Lines[index].line.Substring(0, columns);
+				Lines[index].line = buff = Lines[index].line + Lines[index].line.Substring(0, System.Math.Min(columns, Lines[index].line.Length));
 				
 				totalRepeat = repeat;
 				currrentRepeat = 0;

@@ -94,6 +94,10 @@ namespace LcdWriter.HD44780
 							}
 						}
 					}
+					else if(_display != null)
+					{
+						_display.Dispose();
+					}
 				}
 				_disposed = true;
 			}

@@ -66,7 +66,9 @@ namespace LcdWriter.Shared
                                     Lines[i].scrollable = false;
                                 }
                                 Lines[i].pos = 0;
-                                currrentRepeat++;
+                                // only a scrolling row counts a repeat, not a static one redrawn
+                                if (Lines[i].scrollable)
+                                    currrentRepeat++;
                             }
                             if (Lines[i].line.Length > columns)
 								buffer = Lines[i].line.Substring(Lines[i].pos, columns);
@@ -92,15 +94,17 @@ namespace LcdWriter.Shared
 		{
             lock (objLock)
             {
+                // the stored line of a scrolling row also holds the separator and the wrap, so the
+                // new text may be shorter than it
                 int nLength = Lines[index].line.Length;
-                Lines[index].line = buffer.Substring(0, nLength);
+                Lines[index].line = buffer.Substring(0, Math.Min(nLength, buffer.Length));
 
                 //Are we Scrolling?
                 if (Lines[index].scrollable)
                 {
                     //Rebuild line to scroll
                     Lines[index].line += Lines[index].sep;
-                    string l = Lines[index].line += Lines[index].line.Substring(0, columns);
+                    string l = Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                     Lines[index].line = l;
                 }
             }
@@ -121,7 +125,7 @@ namespace LcdWriter.Shared
                 if (scroll)
                 {
                     Lines[index].line = string.Format("{0}{1}", Lines[index].line, Lines[index].sep);
-                    string l = Lines[index].line += Lines[index].line.Substring(0, columns);
+                    string l = Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                     Lines[index].line = l;
                     this.totalRepeat = repeat;
                     currrentRepeat = 0;
