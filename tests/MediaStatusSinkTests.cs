@@ -92,25 +92,68 @@ namespace LcdWriter.Tests
                 {
                     MceSession recording = Send(sink, MEDIASTATUSPROPERTYTAG.MSPROPTAG_Recording, true, MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaName, "News");
                     ServiceTests.WaitFor(() => File.ReadAllText(WMIAcpiPlatform.LedStateFile) == "1");
+                    // the host sends the tag again for the same recording: it is still one
+                    recording.MediaStatusChange(new[] { MEDIASTATUSPROPERTYTAG.MSPROPTAG_Recording }, new object[] { true });
                     recording.Close();
                     ServiceTests.WaitFor(() => File.ReadAllText(WMIAcpiPlatform.LedStateFile) == "0");
                 }
             });
         }
 
-        [Fact]
-        public void Installutil_runs_MyInstaller_up_to_the_COM_registration_and_logs_it()
+        /// <summary>
+        /// Runs installutil on the sink with the given data folder; returns its process id and what
+        /// it wrote to standard error, or null when it did not end.
+        /// </summary>
+        private static string Installutil(string dataFolder, out int id)
         {
-            using (Process install = SageLcdWriterTests.Start("mono", "/usr/lib/mono/4.5/installutil.exe LcdWriter.MediaStatusSink.dll"))
+            var start = new ProcessStartInfo("mono", "/usr/lib/mono/4.5/installutil.exe LcdWriter.MediaStatusSink.dll")
             {
-                int id = install.Id;
-                install.WaitForExit();
-                string log = File.ReadAllText(Directory.GetFiles(BaseSettings.DataPath, "*_" + id + ".log").Single());
-                Assert.Contains(" : Start", log);
-                // Mono has no COM registration: the step the installer reached is logged with its error.
-                Assert.Contains("RegistrationServices.RegisterAssembly", log);
-                Assert.Contains("at LcdWriter.MyInstaller.OnCommitted", log);
+                WorkingDirectory = TestSettings.Bin, UseShellExecute = false, RedirectStandardError = true
+            };
+            start.EnvironmentVariables["PUBLIC"] = dataFolder;
+            using (Process install = Process.Start(start))
+            {
+                id = install.Id;
+                var error = install.StandardError.ReadToEndAsync();
+                if (!install.WaitForExit(20000))
+                {
+                    install.Kill();
+                    return null;
+                }
+                return error.Result;
             }
+        }
+
+        [Fact]
+        public void Installutil_runs_MyInstaller_up_to_the_COM_registration_logs_it_and_reports_the_failure()
+        {
+            int id;
+            string error = Installutil(Environment.GetEnvironmentVariable("PUBLIC"), out id);
+            string log = File.ReadAllText(Directory.GetFiles(BaseSettings.DataPath, "*_" + id + ".log").Single());
+            Assert.Contains(" : Start", log);
+            // Mono has no COM registration: the step the installer reached is logged with its error,
+            // and the install does not pass for a success.
+            Assert.Contains("RegistrationServices.RegisterAssembly", log);
+            Assert.Contains("at LcdWriter.MyInstaller.OnCommitted", log);
+            Assert.NotEqual(string.Empty, error);
+
+            // A log that cannot be written (its folder is a file) does not keep the installer waiting.
+            string blocked = Path.Combine(BaseSettings.DataPath, "blocked");
+            Directory.CreateDirectory(blocked);
+            File.WriteAllText(Path.Combine(blocked, "LcdWriter"), string.Empty);
+            Assert.NotNull(Installutil(blocked, out id));
+        }
+
+        [Fact]
+        public void AsyncProcess_the_installers_runner_reads_a_child_that_fills_its_other_stream()
+        {
+            var process = new AsyncProcess("/bin/sh", "-c \"head -c 100000 /dev/zero >&2; echo done\"");
+            object result = null;
+            var complete = new ManualResetEvent(false);
+            process.ProcessComplete += (sender, e) => { result = e.Result; complete.Set(); };
+            process.RunAsync();
+            Assert.True(complete.WaitOne(20000), "the child was blocked");
+            Assert.Equal("done", Convert.ToString(result).Trim());
         }
     }
 }
@@ -199,6 +242,24 @@ namespace LcdWriter.Tests
 
             session.Close();
             Assert.Equal(string.Empty, SessionAggregator.GlobalSessionId);
+        }
+
+        [Fact]
+        public void Without_a_client_as_when_the_host_runs_remotely_a_session_takes_its_tags_and_closes()
+        {
+            LcdWriterClient client = SessionAggregator.Client;
+            SessionAggregator.Client = null;
+            try
+            {
+                MceSession session = Send(MEDIASTATUSPROPERTYTAG.MSPROPTAG_Recording, true, MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaName, "News");
+                Assert.Equal(SessionState.Recording, session.CurrentSession);
+                session.Close();
+                Assert.False(SessionAggregator.Sessions.ContainsValue(session));
+            }
+            finally
+            {
+                SessionAggregator.Client = client;
+            }
         }
 
         [Fact]

@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using LcdWriter.SDK;
 using LcdWriter.Shared;
+using Microsoft.Win32;
 using Xunit;
 
 namespace LcdWriter.Tests
@@ -74,6 +76,31 @@ namespace LcdWriter.Tests
                 client.FPWriter.CloseSession("music");
                 WaitFor(() => FileBasedShows(before, "Media Center", ""));
             });
+        }
+
+        [Fact]
+        public void Service_shows_the_sessions_without_icon_settings()
+        {
+            string iconKey = SessionTracker.BASE_KEY + "\\" + VacuumFluorescentDisplay.ICON_KEY;
+            var icons = new Dictionary<string, object>();
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(iconKey))
+                foreach (string name in key.GetValueNames())
+                    icons[name] = key.GetValue(name);
+            Registry.LocalMachine.DeleteSubKeyTree(iconKey);
+            try
+            {
+                string[] before = Directory.GetFiles(BaseSettings.DataPath, "*.txt");
+                WithService("LcdWriter.NoDisplay.FileBased, LcdWriterNoDisplay", () => WaitFor(() => FileBasedShows(before, "Media Center", "")));
+            }
+            finally
+            {
+                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(iconKey))
+                {
+                    foreach (KeyValuePair<string, object> icon in icons)
+                        key.SetValue(icon.Key, icon.Value, RegistryValueKind.Binary);
+                    key.Flush();
+                }
+            }
         }
     }
 

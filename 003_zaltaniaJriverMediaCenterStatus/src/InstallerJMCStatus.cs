@@ -35,9 +35,14 @@ namespace zaltania.JriverMediaCenterStatus
       catch (Exception ex)
       {
         FileLogger.Log(FileLoggerLevel.Error, ex.ToString());
+        // the failure ends the install instead of passing for success
+        throw;
       }
-      // installutil ends the process next: write out the log first
-      FileLogger.Flush();
+      finally
+      {
+        // installutil ends the process next: write out the log first
+        FileLogger.Flush();
+      }
     }
 
     public override void Uninstall(System.Collections.IDictionary savedState)

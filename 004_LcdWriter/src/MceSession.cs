@@ -392,7 +392,7 @@ namespace LcdWriter
 					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_CallingPartyName: CallingPartyName = Convert.ToString(propertyValue); break;
 					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_CallingPartyNumber: CallingPartyNumber = Convert.ToInt32(propertyValue); break;
 
-					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Recording: CurrentSession = SessionState.Recording; Recording = true; if (recording) SessionAggregator.Client.FPWriter.RecordingIncrement(); break;
+					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_Recording: CurrentSession = SessionState.Recording; if (!recording && SessionAggregator.Client != null && SessionAggregator.Client.FPWriter != null) SessionAggregator.Client.FPWriter.RecordingIncrement(); Recording = true; break;
 
 					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_ArtistName: ArtistName = Convert.ToString(propertyValue); break;
 					case MEDIASTATUSPROPERTYTAG.MSPROPTAG_MediaName: MediaName = Convert.ToString(propertyValue); break;
@@ -416,7 +416,8 @@ namespace LcdWriter
 				}
 			}
 
-			if (SessionAggregator.Client.FPWriter != null)
+			// no client while the host runs remotely
+			if (SessionAggregator.Client != null && SessionAggregator.Client.FPWriter != null)
 				SetMediaState();
 		}
 		#endregion

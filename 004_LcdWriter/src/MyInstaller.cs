@@ -100,9 +100,14 @@ namespace LcdWriter
             catch (Exception e)
             {
                 FileLogger.Log(FileLoggerLevel.Error, e.ToString());
+                // the failure ends the install instead of passing for success
+                throw;
             }
-            // installutil ends the process next: write out the log first
-            FileLogger.Flush();
+            finally
+            {
+                // installutil ends the process next: write out the log first
+                FileLogger.Flush();
+            }
         }
 
         public override void Install(IDictionary stateSaver)

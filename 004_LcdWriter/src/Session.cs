@@ -40,7 +40,9 @@ namespace LcdWriter
 				SessionAggregator.RemovedSessions[currentSession] = this;
 
 			SessionAggregator.Sessions.Remove(id);
-			SessionAggregator.Client.FPWriter.CloseSession(id);
+			// no client while the host runs remotely or the service could not be reached
+			if (SessionAggregator.Client != null && SessionAggregator.Client.FPWriter != null)
+				SessionAggregator.Client.FPWriter.CloseSession(id);
 		}
 
 		public abstract void MediaStatusChange(MEDIASTATUSPROPERTYTAG[] tags, object[] properties);

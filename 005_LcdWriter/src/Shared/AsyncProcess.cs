@@ -230,8 +230,10 @@ namespace LcdWriter.Shared
                 psi.UseShellExecute = false;
                 if (!NoRead)
                 {
-                    psi.RedirectStandardOutput = true;
-                    psi.RedirectStandardError = true;
+                    // Only the stream that is read is redirected: a full pipe on the other one
+                    // would block the child.
+                    psi.RedirectStandardOutput = !ReadError;
+                    psi.RedirectStandardError = ReadError;
                 }
                 psi.WindowStyle = ProcessWindowStyle.Hidden;
                 psi.CreateNoWindow = true;
@@ -246,9 +248,16 @@ namespace LcdWriter.Shared
                 // GetCurrentProcess is disposed afterwards.
                 using (Process p2 = Process.GetCurrentProcess())
                 {
-                    if (p.PriorityClass != p2.PriorityClass)
+                    try
                     {
-                        p.PriorityClass = p2.PriorityClass;
+                        if (p.PriorityClass != p2.PriorityClass)
+                        {
+                            p.PriorityClass = p2.PriorityClass;
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        // the priority is only a hint; a child that has already exited has none
                     }
                 }
                 // Waits five seconds before reading; output written meanwhile stays in the

@@ -141,6 +141,9 @@ namespace LcdWriter.Shared
 		  IntPtr handle,      // handle to object
 		  Int32 milliseconds   // time-out interval
 		 );
+
+		[DllImport("kernel32.dll")]
+		private static extern bool CloseHandle(IntPtr hObject);
         
 		[DllImport("kernel32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr LoadLibrary(string lpFileName);
@@ -360,8 +363,9 @@ namespace LcdWriter.Shared
 					InheritanceFlags.ObjectInherit;
 				DirectorySecurity ds = new DirectorySecurity();
 				SecurityIdentifier s = new SecurityIdentifier(WellKnownSidType.WorldSid, null);
-				ds.AddAccessRule(new FileSystemAccessRule(s, FileSystemRights.FullControl, InheritanceFlags.None,  PropagationFlags.None, AccessControlType.Allow));
-				ds.AddAccessRule(new FileSystemAccessRule(s, 
+				// Everyone may read and add files; only the owner of a file may change or delete it.
+				ds.AddAccessRule(new FileSystemAccessRule(s, FileSystemRights.ReadAndExecute | FileSystemRights.CreateFiles | FileSystemRights.AppendData, InheritanceFlags.None,  PropagationFlags.None, AccessControlType.Allow));
+				ds.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.CreatorOwnerSid, null), 
 					FileSystemRights.FullControl, iflags, PropagationFlags.InheritOnly, AccessControlType.Allow));
 				Directory.CreateDirectory(DirectoryPath, ds);
 			}
@@ -425,6 +429,7 @@ namespace LcdWriter.Shared
 				System.Threading.Thread.Sleep(sec * 1000);
 			else
 				WaitForSingleObject(hTimer, (Int32)INFINITE);
+			CloseHandle(hTimer);
 		}
 		#endregion
 
@@ -452,6 +457,7 @@ namespace LcdWriter.Shared
                     for (int k = 0; k < 6; k++)
                         packet[j * 6 + k] = mac[k];
                 client.Send(packet, packet.Length);  
+                client.Close();
 			}
 			catch
 			{
@@ -799,7 +805,7 @@ namespace LcdWriter.Shared
 						        }
 					        }
 					        else
-						        defaultValue = sir.DefaultValue == value;
+						        defaultValue = Equals(sir.DefaultValue, value);
 
 					        //Important save in the subkey or base key
 					        if (!defaultValue || sir.AlwaysSave)

@@ -81,15 +81,16 @@ namespace LcdWriter.Shared
             // early, so nothing is ever queued.
             if (_logLevel != FileLoggerLevel.None)
             {
-                _logWriter = new System.Threading.Thread(new System.Threading.ThreadStart(ProcessQueue));
-                _logWriter.IsBackground = true;
-                _logWriter.Start();
                 using (Process p = Process.GetCurrentProcess())
                 {
                     // For a process named host with id 1234 the file is host_1234.log, so
-                    // concurrent processes write to separate files.
+                    // concurrent processes write to separate files. Named before the writer
+                    // starts, which opens it at once.
                     _logName = string.Format("{0}_{1}.log", p.ProcessName, p.Id);
                 }
+                _logWriter = new System.Threading.Thread(new System.Threading.ThreadStart(ProcessQueue));
+                _logWriter.IsBackground = true;
+                _logWriter.Start();
             }
         }
 
@@ -201,9 +202,14 @@ namespace LcdWriter.Shared
             }
             catch (Exception ex)
             {
-                // Any I/O failure ends the writer thread for the rest of the process, while Log
-                // keeps queuing regardless.
+                // Any I/O failure ends the writer thread for the rest of the process, and with it
+                // the logging: the queue is dropped, so Log stops queuing and Flush returns.
                 Console.WriteLine(ex.Message);
+                lock (_logMe.SyncRoot)
+                {
+                    _logLevel = FileLoggerLevel.None;
+                    _logMe.Clear();
+                }
             }
             finally
             {

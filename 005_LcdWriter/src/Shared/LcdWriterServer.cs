@@ -27,7 +27,7 @@ namespace LcdWriter.Shared
 			channelProperties["impersonationLevel"] = "None";
 
 			BinaryServerFormatterSinkProvider binFormatter = new BinaryServerFormatterSinkProvider();
-			binFormatter.TypeFilterLevel = TypeFilterLevel.Full;
+			binFormatter.TypeFilterLevel = TypeFilterLevel.Low;
 
 			serverChannel = new IpcServerChannel(channelProperties, binFormatter);
 			ChannelServices.RegisterChannel(serverChannel, false);
@@ -90,6 +90,7 @@ namespace LcdWriter.Shared
 					string outfile = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
 					sw = new StreamWriter(Path.Combine(outfile, "LcdWriterServer.txt"), true);
+					sw.WriteLine(Message);
 					sw.WriteLine(ex.ToString());
 				}
 				catch { }

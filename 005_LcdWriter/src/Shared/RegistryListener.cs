@@ -84,7 +84,7 @@ namespace LcdWriter.Shared
                     //Get the field information "Handle" of the current Key for unmanage
                     System.Reflection.FieldInfo fi = KeyType.GetField("hkey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                     AddToTrace("FieldInfo: {0}", fi.ToString());
-                    keyHandle = (IntPtr)fi.GetValue(KeyToMonitor);
+                    keyHandle = ((SafeHandle)fi.GetValue(KeyToMonitor)).DangerousGetHandle();
                     AddToTrace("keyHandle: {0}", keyHandle);
 
                     //Create a wait handle, to a non signed state
@@ -101,7 +101,8 @@ namespace LcdWriter.Shared
                         true);
                     AddToTrace("RetVal: {0}", RetVal);
 
-                    ThreadPool.RegisterWaitForSingleObject(eventHandle, new WaitOrTimerCallback(ValueChange), KeyToMonitor, -1, false);
+                    // once only: ValueChange calls start again, which registers the next wait
+                    ThreadPool.RegisterWaitForSingleObject(eventHandle, new WaitOrTimerCallback(ValueChange), KeyToMonitor, -1, true);
                     AddToTrace("End {0}", "Start");
                 }
             }

@@ -142,7 +142,10 @@ namespace LcdWriter.Shared
 
         public bool Contains(KeyValuePair<TKey, TValue> item)
         {
-            return ((IDictionary<TKey, TValue>)d).Contains(item);
+            lock (syncRoot)
+            {
+                return ((IDictionary<TKey, TValue>)d).Contains(item);
+            }
         }
 
         public void CopyTo(KeyValuePair<TKey, TValue>[] array, int arrayIndex)

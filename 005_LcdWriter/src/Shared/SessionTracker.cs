@@ -239,7 +239,8 @@ namespace LcdWriter.Shared
             //Always check to see if we have a home screen, otherwise we default to general display.
             SessionPriority sp = getSession(homeId);
             // sp is the home session when one with homeId is open, otherwise "Global". Its LineOne
-            // and SetTime are the fallback and the cut-off used for stale stopped sessions below.
+            // and SetTime are the fallback and the cut-off used for stale stopped sessions below;
+            // with neither open, sp is null and stopped sessions show their own text.
             if (sp == null)
             {
                 sp = getSession("Global");
@@ -283,7 +284,7 @@ namespace LcdWriter.Shared
                 if (lineOne == String.Empty)
                 {
                     //If the state of the session is "stopped" and it was set before Home was set, use the Default Line for LineOne
-                    if ((thisSess.CurrentState == Transport.Stop) && (thisSess.SetTime < sp.SetTime))
+                    if ((thisSess.CurrentState == Transport.Stop) && (sp != null) && (thisSess.SetTime < sp.SetTime))
                     {
                         lineOne = sp.LineOne;
                     }
@@ -295,7 +296,7 @@ namespace LcdWriter.Shared
                 if (lineTwo == String.Empty)
                 {
                     //If the session is global, or the state of the session is "stopped" and the session was set before Home was set, use the Default Line for LineTwo
-                    if ((thisSess.Id == "Global") || ((thisSess.CurrentState == Transport.Stop) && (thisSess.SetTime < sp.SetTime)))
+                    if ((thisSess.Id == "Global") || ((thisSess.CurrentState == Transport.Stop) && (sp != null) && (thisSess.SetTime < sp.SetTime)))
                     {
                         // Clock line: the short time, then the short date with every run of four
                         // digits cut to its last two, so a four-digit year shows as two digits.
@@ -370,21 +371,23 @@ namespace LcdWriter.Shared
         {
             SessionPriority s = null;
 
-            s = getSession(id);
-
-            if (s == null)
+            // The lookup and the insert hold one lock, so two callers with the same new id add
+            // one session.
+            object tmpLock;
+            Monitor.Enter(tmpLock = _objLock);
+            try
             {
-                s = new SessionPriority((SessionDefinition)sessionNames[SessionName], id);
-                object tmpLock;
-                Monitor.Enter(tmpLock = _objLock);
-                try
+                s = getSession(id);
+
+                if (s == null)
                 {
+                    s = new SessionPriority((SessionDefinition)sessionNames[SessionName], id);
                     openSessions.Add(s);
                 }
-                finally
-                {
-                    Monitor.Exit(tmpLock);
-                }
+            }
+            finally
+            {
+                Monitor.Exit(tmpLock);
             }
 
             return s;

@@ -164,7 +164,8 @@ namespace LcdWriter.Shared
 
 		public void Write(byte character)
 		{
-			byte[] characters = new byte[] { character };
+			// the driver takes a zero-terminated string
+			byte[] characters = new byte[] { character, 0 };
 			Write(characters);
 		}
 
@@ -181,7 +182,7 @@ namespace LcdWriter.Shared
 			if (_write != null)
 			{
 				ASCIIEncoding ae = new ASCIIEncoding();
-				byte[] characters = ae.GetBytes(text);
+				byte[] characters = ae.GetBytes(text + "\0");
 				this.Write(characters);
 			}
 		}

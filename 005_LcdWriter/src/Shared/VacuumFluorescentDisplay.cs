@@ -103,7 +103,7 @@ namespace LcdWriter.Shared
 
         ~VacuumFluorescentDisplay()
         {
-            Dispose(true);
+            Dispose(false);
         }
 
         private void LoadWriter()
@@ -121,6 +121,8 @@ namespace LcdWriter.Shared
                 {
                     lock (lockMe)
                     {
+                        if (disp != null)
+                            disp.Dispose();
                         Assembly asmWriter = Assembly.Load(strWriterDll.Trim());
                         disp = (ILcdWriter)asmWriter.CreateInstance(strWriter);
 
@@ -171,11 +173,16 @@ namespace LcdWriter.Shared
             {
                 regFile = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\zaltaNia\\LcdWriter");
                 regIcon = regFile.OpenSubKey(ICON_KEY);
-                foreach (string iconName in regIcon.GetValueNames())
+                // read again on every Initialize; without an Icon key there are no icons
+                lic.Clear();
+                if (regIcon != null)
                 {
-                    IconType iType = (IconType)Enum.Parse(typeof(IconType), iconName, true);
-                    byte[] iPixel = (byte[])regIcon.GetValue(iconName);
-                    lic.Add(new LcdIcon(iType, iPixel));
+                    foreach (string iconName in regIcon.GetValueNames())
+                    {
+                        IconType iType = (IconType)Enum.Parse(typeof(IconType), iconName, true);
+                        byte[] iPixel = (byte[])regIcon.GetValue(iconName);
+                        lic.Add(new LcdIcon(iType, iPixel));
+                    }
                 }
             }
             catch (Exception ex)
@@ -209,6 +216,12 @@ namespace LcdWriter.Shared
         {
             if (disposing)
             {
+                if (regL != null)
+                {
+                    regL.RegChange -= new RegistryListener.RegistryChange(regL_RegChange);
+                    regL.stop();
+                }
+
                 if (watcher != null)
                 {
                     watcher.Stop();

@@ -10,7 +10,8 @@ namespace LcdWriter.Shared
     {
         public static int GET_APPCOMMAND_LPARAM(IntPtr lParam)
         {
-            return ((int)lParam >> 16) & 0xfff;
+            // through long, so a 64-bit lParam with bit 31 set is cut to 32 bits instead of overflowing
+            return ((int)(long)lParam >> 16) & 0xfff;
         }
     }
 }
