@@ -183,6 +183,12 @@ namespace SageLcdWriter
                 {
                     sageWatcher.Dispose();
                 }
+                if (pollTimer != null)
+                    pollTimer.Dispose();
+                if (wsPollTimer != null)
+                    wsPollTimer.Dispose();
+                if (Client != null)
+                    Client.Dispose();
                 disposed = true;
             }
         }
@@ -327,8 +333,8 @@ namespace SageLcdWriter
 
                             while (nwStream.CanRead && nwStream.DataAvailable)
                             {
-                                nwStream.Read(buffer, 0, tcpClient.ReceiveBufferSize);
-                                sSageStat.Append(Encoding.ASCII.GetString(buffer));
+                                int read = nwStream.Read(buffer, 0, tcpClient.ReceiveBufferSize);
+                                sSageStat.Append(Encoding.ASCII.GetString(buffer, 0, read));
                             }
                         }
                     }
