@@ -21,7 +21,7 @@ namespace LcdWriter.Tests
             string registry = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
             if (string.IsNullOrEmpty(registry) || Environment.GetEnvironmentVariable("PUBLIC") == null)
                 throw new InvalidOperationException("Run the tests with the README's command (MONO_REGISTRY_PATH and PUBLIC set).");
-            CopyTree(Path.Combine(RepoRoot, "008_LcdWriterService", "registry"), registry);
+            CopyTree(Path.Combine(RepoRoot, "LcdWriter.Service", "registry"), registry);
         }
 
         public static void Load()
