@@ -123,14 +123,8 @@ namespace LcdWriter.NoDisplay
 		}
 		private void ToggleIcon(Fake320B.TopLineStatus Position, bool On)
 		{
-			object obj;
-			Monitor.Enter(obj = this.objLock);
-			try
+			lock(this.objLock)
 			{
-			}
-			finally
-			{
-				Monitor.Exit(obj);
 			}
 		}
 		private void WriteIcon(IconType icon)
@@ -166,14 +160,8 @@ namespace LcdWriter.NoDisplay
 			{
 				return;
 			}
-			object obj;
-			Monitor.Enter(obj = this.objLock);
-			try
+			lock(this.objLock)
 			{
-			}
-			finally
-			{
-				Monitor.Exit(obj);
 			}
 		}
 		private string CleanDate(string buffer)
@@ -198,14 +186,8 @@ namespace LcdWriter.NoDisplay
 			if(e.EventType == SerialData.Chars)
 			{
 				FileLogger.Log(FileLoggerLevel.Everything, "DataReceived");
-				object obj;
-				Monitor.Enter(obj = this.readLock);
-				try
+				lock(this.readLock)
 				{
-				}
-				finally
-				{
-					Monitor.Exit(obj);
 				}
 			}
 		}
@@ -296,9 +278,7 @@ namespace LcdWriter.NoDisplay
 			{
 				return;
 			}
-			object obj;
-			Monitor.Enter(obj = this.renderLock);
-			try
+			lock(this.renderLock)
 			{
 				string text = string.Empty;
 				string text2 = buffer[0].ToString();
@@ -370,10 +350,6 @@ namespace LcdWriter.NoDisplay
 					}
 					this.lastRender = text;
 				}
-			}
-			finally
-			{
-				Monitor.Exit(obj);
 			}
 		}
 		public void ReviseString(int index, string buffer)

@@ -1,6 +1,5 @@
 using System;
 using LcdWriter.Shared;
-using System.Threading;
 using ROOT.WMI;
 using LcdWriter.SDK;
 namespace LcdWriter.NoDisplay
@@ -17,9 +16,7 @@ namespace LcdWriter.NoDisplay
 		{
 			try
 			{
-				object objLock;
-				Monitor.Enter(objLock = this._objLock);
-				try
+				lock(this._objLock)
 				{
 					if(state != this._recLedOn || force)
 					{
@@ -29,10 +26,6 @@ namespace LcdWriter.NoDisplay
 						}
 						this._recLedOn = state;
 					}
-				}
-				finally
-				{
-					Monitor.Exit(objLock);
 				}
 			}
 			catch(Exception ex)

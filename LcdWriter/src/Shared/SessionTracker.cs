@@ -10,7 +10,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Threading;
 using LcdWriter.SDK;
 using System.Diagnostics;
 using Microsoft.Win32;
@@ -71,11 +70,9 @@ namespace LcdWriter.Shared
         {
             RegistryKey rootKey = null;
             RegistryKey sessionKey = null;
-            object tmpLock;
             // The lock is held through both the registry load and the re-binding of open sessions.
             // Other callers that take the lock therefore wait until both phases finish.
-            Monitor.Enter(tmpLock = _objLock);
-            try
+            lock (_objLock)
             {
                 try
                 {
@@ -209,16 +206,12 @@ namespace LcdWriter.Shared
                 }
                 catch (Exception e)
                 {
-                    // Failures in this phase are wrapped, logged and rethrown; the outer finally
-                    // still releases the lock.
+                    // Failures in this phase are wrapped, logged and rethrown; leaving the lock
+                    // statement still releases the lock.
                     ApplicationException ae = new ApplicationException("LoadSettings openSessions error", e);
                     SessionTracker.WriteError(ae);
                     throw ae;
                 }
-            }
-            finally
-            {
-                Monitor.Exit(tmpLock);
             }
         }
 
@@ -249,17 +242,11 @@ namespace LcdWriter.Shared
             //Get a snaphot of the currently open sessions for thread safety.
             ArrayList openSessSnapshot = null;
 
-            object tmpLock;
-            Monitor.Enter(tmpLock = _objLock);
-            try
+            lock (_objLock)
             {
                 // Copying under the lock lets the walk below run without holding it. Sessions
                 // added or removed meanwhile do not disturb the iteration.
                 openSessSnapshot = (ArrayList)openSessions.Clone();
-            }
-            finally
-            {
-                Monitor.Exit(tmpLock);
             }
             
             // Set only if a "Recording" session is reached before the loop stops. A recording
@@ -342,9 +329,7 @@ namespace LcdWriter.Shared
         /// </summary>
         private static SessionPriority getSession(string id)
         {
-            object tmpLock;
-            Monitor.Enter(tmpLock = _objLock);
-            try
+            lock (_objLock)
             {
                 foreach (SessionPriority s in openSessions)
                 {
@@ -353,10 +338,6 @@ namespace LcdWriter.Shared
                         return s;
                     }
                 }
-            }
-            finally
-            {
-                Monitor.Exit(tmpLock);
             }
             return null;
         }
@@ -373,9 +354,7 @@ namespace LcdWriter.Shared
 
             // The lookup and the insert hold one lock, so two callers with the same new id add
             // one session.
-            object tmpLock;
-            Monitor.Enter(tmpLock = _objLock);
-            try
+            lock (_objLock)
             {
                 s = getSession(id);
 
@@ -384,10 +363,6 @@ namespace LcdWriter.Shared
                     s = new SessionPriority((SessionDefinition)sessionNames[SessionName], id);
                     openSessions.Add(s);
                 }
-            }
-            finally
-            {
-                Monitor.Exit(tmpLock);
             }
 
             return s;
@@ -399,9 +374,7 @@ namespace LcdWriter.Shared
         /// </summary>
         private static void RemoveSession(string id)
         {
-            object tmpLock;
-            Monitor.Enter(tmpLock = _objLock);
-            try
+            lock (_objLock)
             {
                 foreach (SessionPriority s in openSessions)
                 {
@@ -417,10 +390,6 @@ namespace LcdWriter.Shared
                         return;
                     }
                 }
-            }
-            finally
-            {
-                Monitor.Exit(tmpLock);
             }
         }
 
