@@ -11,7 +11,6 @@ using System;
 using System.IO;
 using LcdWriter.SDK;
 using System.Diagnostics;
-using System.Runtime.CompilerServices;
 namespace LcdWriter.NoDisplay
 {
 	public class Fake320B : ILcdWriter, IDisposable, IRemoteControl, IDetectDisplay
@@ -61,7 +60,7 @@ namespace LcdWriter.NoDisplay
 		private LCD_Line[] Lines;
 		private int writeRow = 1;
 		private string lastRender = string.Empty;
-		private Fake320B.TopLineStatus currentIcon;
+		private TopLineStatus currentIcon;
 		private BaseSettings _bs = new BaseSettings();
 		private byte commandBuffer;
 		private bool _disposed;
@@ -92,10 +91,7 @@ namespace LcdWriter.NoDisplay
 		}
 		private void WriteLog(string Text)
 		{
-			this.WriteLog("{0}", new object[]
-			{
-				Text
-			});
+			this.WriteLog("{0}", Text);
 		}
 		private void WriteLog(string Format, params object[] arg)
 		{
@@ -112,16 +108,16 @@ namespace LcdWriter.NoDisplay
 		}
 		private byte[] Read()
 		{
-			byte[] array = new byte[512];
-			int num = 0;
-			byte[] array2 = new byte[num];
-			for(int i = 0; i < num; i++)
+			byte[] bytesRead = new byte[512];
+			int bytesCount = 0;
+			byte[] buffer = new byte[bytesCount];
+			for(int i = 0; i < bytesCount; i++)
 			{
-				array2[i] = array[i];
+				buffer[i] = bytesRead[i];
 			}
-			return array2;
+			return buffer;
 		}
-		private void ToggleIcon(Fake320B.TopLineStatus Position, bool On)
+		private void ToggleIcon(TopLineStatus Position, bool On)
 		{
 			lock(this.objLock)
 			{
@@ -129,21 +125,20 @@ namespace LcdWriter.NoDisplay
 		}
 		private void WriteIcon(IconType icon)
 		{
-			Fake320B.TopLineStatus topLineStatus = Fake320B.TopLineStatus.None;
-			IconType iconType = icon;
-			switch(iconType)
+			TopLineStatus topLineStatus = TopLineStatus.None;
+			switch(icon)
 			{
 			case IconType.Stop:
-				topLineStatus = Fake320B.TopLineStatus.Stop;
+				topLineStatus = TopLineStatus.Stop;
 				break;
 			case IconType.Record:
-				topLineStatus = Fake320B.TopLineStatus.Record;
+				topLineStatus = TopLineStatus.Record;
 				break;
 			case IconType.Pause:
-				topLineStatus = Fake320B.TopLineStatus.Pause;
+				topLineStatus = TopLineStatus.Pause;
 				break;
 			case IconType.Play:
-				topLineStatus = Fake320B.TopLineStatus.Play;
+				topLineStatus = TopLineStatus.Play;
 				break;
 			}
 			if(this.currentIcon != topLineStatus)
@@ -167,12 +162,12 @@ namespace LcdWriter.NoDisplay
 		private string CleanDate(string buffer)
 		{
 			string text = Regex.Replace(buffer, "^(\\d{1,2}:\\d\\d \\w\\w) (\\d{1,2}/\\d{1,2})/?\\d*", "$2 $1", RegexOptions.Compiled);
-			int num = this.columns - text.Length;
-			if(num > 1)
+			int space = this.columns - text.Length;
+			if(space > 1)
 			{
-				int num2 = num / 2;
+				int padding = space / 2;
 				System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder(this.columns);
-				for(int i = 0; i < num2; i++)
+				for(int i = 0; i < padding; i++)
 				{
 					stringBuilder.Append(" ");
 				}
@@ -201,15 +196,10 @@ namespace LcdWriter.NoDisplay
 		{
 			FileLogger.Log(FileLoggerLevel.Everything, "Standby");
 			this.Clear();
-			BaseSettings bs = new BaseSettings();
 		}
 		public void Init()
 		{
-			FileLogger.Log(FileLoggerLevel.Everything, "Init: {0}", new object[]
-			{
-				"Fake320B"
-			});
-			bool cleanupOnStandby = this._bs.CleanupOnStandby;
+			FileLogger.Log(FileLoggerLevel.Everything, "Init: {0}", "Fake320B");
 			System.Threading.Thread.Sleep(100);
 			this.WriteLog("Commands.Find");
 			this.Clear();
@@ -226,12 +216,11 @@ namespace LcdWriter.NoDisplay
 			{
 				if(this.Lines[row].lrt == 0L)
 				{
-					this.Lines[row].lrt = System.DateTime.Now.Ticks / 10000L - this.Lines[row].freq;
+					this.Lines[row].lrt = System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond - this.Lines[row].freq;
 				}
 				else
 				{
-					System.DateTime now = System.DateTime.Now;
-					if(now.Ticks / 10000L - this.Lines[row].lrt >= this.Lines[row].freq)
+					if(System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond - this.Lines[row].lrt >= this.Lines[row].freq)
 					{
 						if(this.Lines[row].line.Length - this.Lines[row].pos <= this.columns)
 						{
@@ -248,13 +237,12 @@ namespace LcdWriter.NoDisplay
 						}
 						if(this.Lines[row].line.Length > this.columns)
 						{
-							int num = 0;
+							int shift = 0;
 							if(Regex.IsMatch(this.Lines[row].line, "^[>|<|@|{|}|$|\\||+]"))
 							{
-								num = 2;
+								shift = 2;
 							}
-							int length = Math.Min(this.columns + num, this.Lines[row].line.Length - this.Lines[row].pos);
-							text = this.Lines[row].line.Substring(this.Lines[row].pos, length);
+							text = this.Lines[row].line.Substring(this.Lines[row].pos, Math.Min(this.columns + shift, this.Lines[row].line.Length - this.Lines[row].pos));
 						}
 						else
 						{
@@ -263,11 +251,10 @@ namespace LcdWriter.NoDisplay
 						}
 						if(this.Lines[row].scrollable)
 						{
-							LCD_Line current = this.Lines[row];
-							current.pos++;
+							this.Lines[row].pos++;
 						}
 						this.RenderString(row, text);
-						this.Lines[row].lrt = System.DateTime.Now.Ticks / 10000L;
+						this.Lines[row].lrt = System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 					}
 				}
 			}
@@ -281,54 +268,54 @@ namespace LcdWriter.NoDisplay
 			lock(this.renderLock)
 			{
 				string text = string.Empty;
-				string text2 = buffer[0].ToString();
-				if(text2 == ">")
+				string c = buffer[0].ToString();
+				if(c == ">")
 				{
 					this.WriteIcon(IconType.FastForward);
 					this.writeRow = 1;
 				}
-				else if(text2 == "<")
+				else if(c == "<")
 				{
 					this.WriteIcon(IconType.Rewind);
 					this.writeRow = 1;
 				}
-				else if(text2 == "}")
+				else if(c == "}")
 				{
 					this.WriteIcon(IconType.SkipForward);
 					this.writeRow = 1;
 				}
-				else if(text2 == "{")
+				else if(c == "{")
 				{
 					this.WriteIcon(IconType.SkipBack);
 					this.writeRow = 1;
 				}
-				else if(text2 == "$")
+				else if(c == "$")
 				{
 					this.WriteIcon(IconType.Play);
 					this.writeRow = 1;
 				}
-				else if(text2 == "@")
+				else if(c == "@")
 				{
 					this.WriteIcon(IconType.Record);
 					this.writeRow = 0;
 				}
-				else if(text2 == "|")
+				else if(c == "|")
 				{
 					this.WriteIcon(IconType.Pause);
 					this.writeRow = 1;
 				}
-				else if(text2 == "+")
+				else if(c == "+")
 				{
 					this.WriteIcon(IconType.Stop);
 					this.writeRow = 1;
 				}
 				else
 				{
-					if(row == 1 && this.currentIcon != Fake320B.TopLineStatus.None)
+					if(row == 1 && this.currentIcon != TopLineStatus.None)
 					{
 						this.writeRow = 1;
 						this.ClearIconState();
-						this.currentIcon = Fake320B.TopLineStatus.None;
+						this.currentIcon = TopLineStatus.None;
 					}
 					if(this.writeRow == row)
 					{
@@ -363,12 +350,8 @@ namespace LcdWriter.NoDisplay
 			this.Lines[index].line = buffer.Substring(0, Math.Min(length, buffer.Length));
 			if(this.Lines[index].scrollable)
 			{
-				LCD_Line separated = this.Lines[index];
-				separated.line += this.Lines[index].sep;
-				LCD_Line wrapped = this.Lines[index];
-				string text;
-				wrapped.line = (text = (wrapped.line + this.Lines[index].line.Substring(0, Math.Min(this.columns, this.Lines[index].line.Length))));
-				this.Lines[index].line = text;
+				this.Lines[index].line += this.Lines[index].sep;
+				this.Lines[index].line += this.Lines[index].line.Substring(0, Math.Min(this.columns, this.Lines[index].line.Length));
 			}
 		}
 		public void SetString(int index, string buffer, bool scroll, string sep, long rate, int repeat)
@@ -384,12 +367,8 @@ namespace LcdWriter.NoDisplay
 			this.Lines[index].pos = 0;
 			if(scroll)
 			{
-				LCD_Line separated = this.Lines[index];
-				separated.line += this.Lines[index].sep;
-				LCD_Line wrapped = this.Lines[index];
-				string line;
-				wrapped.line = (line = (wrapped.line + this.Lines[index].line.Substring(0, Math.Min(this.columns, this.Lines[index].line.Length))));
-				this.Lines[index].line = line;
+				this.Lines[index].line += this.Lines[index].sep;
+				this.Lines[index].line += this.Lines[index].line.Substring(0, Math.Min(this.columns, this.Lines[index].line.Length));
 				this.totalRepeat = repeat;
 				this.currrentRepeat = 0;
 			}
@@ -413,10 +392,7 @@ namespace LcdWriter.NoDisplay
 		}
 		protected void Dispose(bool disposing)
 		{
-			FileLogger.Log(FileLoggerLevel.Everything, "Dispose Display: {0}", new object[]
-			{
-				disposing
-			});
+			FileLogger.Log(FileLoggerLevel.Everything, "Dispose Display: {0}", disposing);
 			if(!this._disposed)
 			{
 				if(disposing && this.sw != null)
@@ -432,47 +408,34 @@ namespace LcdWriter.NoDisplay
 			this.Dispose(true);
 			System.GC.SuppressFinalize(this);
 		}
-		private EventHandler<RemoteKeyEvent> onKey;
-		public event EventHandler<RemoteKeyEvent> OnKey
-		{
-			[MethodImpl(MethodImplOptions.Synchronized)]
-			add
-			{
-				this.onKey = (EventHandler<RemoteKeyEvent>)System.Delegate.Combine(this.onKey, value);
-			}
-			[MethodImpl(MethodImplOptions.Synchronized)]
-			remove
-			{
-				this.onKey = (EventHandler<RemoteKeyEvent>)System.Delegate.Remove(this.onKey, value);
-			}
-		}
+		public event EventHandler<RemoteKeyEvent> OnKey;
 		public DisplayType GetDisplayType()
 		{
 			return DisplayType.Fake320B;
 		}
 		public string DetectDisplay()
 		{
-			string text = string.Empty;
+			string found = string.Empty;
 			this._reDetect = new AutoResetEvent(false);
-			List<string> list = new List<string>();
+			List<string> errors = new List<string>();
 			try
 			{
 				string[] portNames = SerialPort.GetPortNames();
 				for(int i = 0; i < portNames.Length; i++)
 				{
-					string text2 = portNames[i];
+					string portName = portNames[i];
 					try
 					{
 						this.WriteLog("Commands.Find");
 						if(this._reDetect.WaitOne(2000) && this._foundPort)
 						{
-							text = text2;
+							found = portName;
 							break;
 						}
 					}
 					catch(Exception ex)
 					{
-						list.Add(ex.Message);
+						errors.Add(ex.Message);
 					}
 				}
 			}
@@ -481,11 +444,11 @@ namespace LcdWriter.NoDisplay
 				this._reDetect.Close();
 				this._reDetect = null;
 			}
-			if(list.Count > 0)
+			if(errors.Count > 0)
 			{
-				return list[0];
+				return errors[0];
 			}
-			return text;
+			return found;
 		}
 	}
 }

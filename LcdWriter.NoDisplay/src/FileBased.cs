@@ -14,10 +14,7 @@ namespace LcdWriter.NoDisplay
 		}
 		private void WriteLog(string Text)
 		{
-			this.WriteLog("{0}", new object[]
-			{
-				Text
-			});
+			this.WriteLog("{0}", Text);
 		}
 		private void WriteLog(string Format, params object[] arg)
 		{
@@ -46,17 +43,11 @@ namespace LcdWriter.NoDisplay
 		}
 		protected override void SetRow(byte y)
 		{
-			this.WriteLog("SetRow: {0}", new object[]
-			{
-				y
-			});
+			this.WriteLog("SetRow: {0}", y);
 		}
 		protected override void WriteCustomChar(IconType icon)
 		{
-			this.WriteLog("WriteCustomChar: {0}", new object[]
-			{
-				icon
-			});
+			this.WriteLog("WriteCustomChar: {0}", icon);
 		}
 		protected override void WriteText(string text)
 		{
@@ -64,10 +55,7 @@ namespace LcdWriter.NoDisplay
 		}
 		protected override void SetIcon(LcdIcon icon)
 		{
-			this.WriteLog("SetIcon: {0}", new object[]
-			{
-				icon
-			});
+			this.WriteLog("SetIcon: {0}", icon);
 		}
 		public override void Clear()
 		{

@@ -20,9 +20,9 @@ namespace LcdWriter.NoDisplay
 				{
 					if(state != this._recLedOn || force)
 					{
-						foreach(WMIAcpiPlatform wMIAcpiPlatform in WMIAcpiPlatform.GetInstances())
+						foreach(WMIAcpiPlatform platform in WMIAcpiPlatform.GetInstances())
 						{
-							wMIAcpiPlatform.SetLEDState(System.Convert.ToUInt32(System.Math.Abs(System.Convert.ToInt32(state))));
+							platform.SetLEDState(System.Convert.ToUInt32(state));
 						}
 						this._recLedOn = state;
 					}
@@ -30,10 +30,7 @@ namespace LcdWriter.NoDisplay
 			}
 			catch(Exception ex)
 			{
-				FileLogger.Log(FileLoggerLevel.Error, "Error Setting REC_LED state: {0}", new object[]
-				{
-					ex.Message
-				});
+				FileLogger.Log(FileLoggerLevel.Error, "Error Setting REC_LED state: {0}", ex.Message);
 			}
 		}
 		protected override void Dispose(bool disposing)
