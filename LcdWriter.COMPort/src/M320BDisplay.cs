@@ -67,7 +67,7 @@ namespace LcdWriter.COMPort
         private int pinChangeEventCounter;
         private long lastEventTicks;
         private RemoteKeys? lastKnobEvent = null;
-        private readonly long ticksBetweenKnobEvents = 20; // milliseconds
+        private readonly long millisecondsBetweenKnobEvents = 20;
         #endregion
 
         #region Constructors
@@ -275,7 +275,7 @@ namespace LcdWriter.COMPort
 
             //debounce the events, knob click gives us 4 where rotation only gives us 1
             DateTime now = DateTime.Now;
-            if ((now.Ticks - lastEventTicks) > (ticksBetweenKnobEvents * TimeSpan.TicksPerMillisecond))
+            if ((now.Ticks - lastEventTicks) > (millisecondsBetweenKnobEvents * TimeSpan.TicksPerMillisecond))
             {
                 lastKnobEvent = null;
             }
@@ -551,7 +551,7 @@ namespace LcdWriter.COMPort
             if (Lines[index].scrollable)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
+                Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
             }
         }
 
@@ -568,7 +568,7 @@ namespace LcdWriter.COMPort
             if (scroll)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
+                Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                 totalRepeat = repeat;
                 currrentRepeat = 0;
             }

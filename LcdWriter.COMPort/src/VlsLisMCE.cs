@@ -359,7 +359,7 @@ namespace LcdWriter.COMPort
             if (Lines[index].scrollable)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
+                Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
             }
         }
 
@@ -374,7 +374,7 @@ namespace LcdWriter.COMPort
             if (scroll)
             {
                 Lines[index].line += Lines[index].sep;
-                Lines[index].line += Lines[index].line = Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
+                Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                 totalRepeat = repeat;
                 currrentRepeat = 0;
             }

@@ -14,16 +14,16 @@ namespace LcdWriter
 		{
 		}
 		
-		public void wc(int p, byte d) {
+		public void Write(int address, byte value) {
 			try {
-				PPORT.Output(p,System.Convert.ToInt32(d));
+				PPORT.Output(address,System.Convert.ToInt32(value));
 			}
 			catch {}
 		}
 
-		public void wc(int p, int d) {
+		public void Write(int address, int value) {
 			try {
-				PPORT.Output(p,d);
+				PPORT.Output(address,value);
 			}
 			catch {}
 		}

@@ -138,7 +138,7 @@ namespace LcdWriter.HD44780 {
 		}
 		
 		public void SetIcons(SDK.LcdIconCollection icons) {
-			foreach(SDK.LcdIcon ic in (System.Collections.ArrayList)icons) 
+			foreach(SDK.LcdIcon ic in icons) 
 			{
 				RenderCGChar(System.Convert.ToByte(ic.IconType), ic.IconValue);
 			}
@@ -149,19 +149,19 @@ namespace LcdWriter.HD44780 {
 
 		// LCDLoadData : Load character data on display
 		public void LoadData(byte Ch) {
-			port.wc(cport, (byte)(Data_Register+Port_Read+Enable_Low));
-			port.wc(dport, Ch);
-			port.wc(cport, (byte)(Data_Register+Port_Read+Enable_High));
-			port.wc(cport, (byte)(Data_Register+Port_Read+Enable_Low));
-			port.wc(cport, (byte)(Data_Register+Port_Write+Enable_Low));
+			port.Write(cport, (byte)(Data_Register+Port_Read+Enable_Low));
+			port.Write(dport, Ch);
+			port.Write(cport, (byte)(Data_Register+Port_Read+Enable_High));
+			port.Write(cport, (byte)(Data_Register+Port_Read+Enable_Low));
+			port.Write(cport, (byte)(Data_Register+Port_Write+Enable_Low));
 		}
 		// LCDLoadInstruction : Load command on display controller	
 		public void LoadInstruction(byte Ins) {
-			port.wc(cport, (byte)(Ins_Register|Port_Read|Enable_Low));
-			port.wc(dport, Ins);
-			port.wc(cport, (byte)(Ins_Register+Port_Read+Enable_High));
-			port.wc(cport, (byte)(Ins_Register+Port_Read+Enable_Low));
-			port.wc(cport, (byte)(Ins_Register+Port_Write+Enable_Low));
+			port.Write(cport, (byte)(Ins_Register|Port_Read|Enable_Low));
+			port.Write(dport, Ins);
+			port.Write(cport, (byte)(Ins_Register+Port_Read+Enable_High));
+			port.Write(cport, (byte)(Ins_Register+Port_Read+Enable_Low));
+			port.Write(cport, (byte)(Ins_Register+Port_Write+Enable_Low));
 		}
 		
 		// LCDRenderString : split buffer into lines
@@ -171,10 +171,10 @@ namespace LcdWriter.HD44780 {
 			
 			for(byte i=0; i<rows;i++){
 				if(Lines[i].lrt == 0) { 
-					Lines[i].lrt = (System.DateTime.Now.Ticks/10000) - this.GetFreq(i);
+					Lines[i].lrt = (System.DateTime.Now.Ticks/System.TimeSpan.TicksPerMillisecond) - this.GetFreq(i);
 				}
 				else {
-					if(((System.DateTime.Now.Ticks/10000)-Lines[i].lrt) >= GetFreq(i)){
+					if(((System.DateTime.Now.Ticks/System.TimeSpan.TicksPerMillisecond)-Lines[i].lrt) >= GetFreq(i)){
 						if((Lines[i].line.Length - Lines[i].pos) <= columns) {
 							if(currrentRepeat >= totalRepeat){
 								Lines[i].scrollable = false;
@@ -192,7 +192,7 @@ namespace LcdWriter.HD44780 {
 						if (Lines[i].scrollable) Lines[i].pos++;
 						
 						this.RenderString(i, buf);
-						Lines[i].lrt = System.DateTime.Now.Ticks/10000;
+						Lines[i].lrt = System.DateTime.Now.Ticks/System.TimeSpan.TicksPerMillisecond;
 					}
 				}
 			}
@@ -248,9 +248,8 @@ namespace LcdWriter.HD44780 {
 				Lines[index].line = buffer.Substring(0, System.Math.Min(len, buffer.Length));
 			if(Lines[index].scrollable) 
 			{
-				string buff;
 				Lines[index].line += Lines[index].sep;
-				Lines[index].line = buff = Lines[index].line + Lines[index].line.Substring(0, System.Math.Min(columns, Lines[index].line.Length));
+				Lines[index].line += Lines[index].line.Substring(0, System.Math.Min(columns, Lines[index].line.Length));
 			}
 		}
 		
@@ -311,9 +310,8 @@ namespace LcdWriter.HD44780 {
 			
 			if(scroll)
 			{
-				string buff;
 				Lines[index].line += this.Lines[index].sep;
-				Lines[index].line = buff = Lines[index].line + Lines[index].line.Substring(0, System.Math.Min(columns, Lines[index].line.Length));
+				Lines[index].line += Lines[index].line.Substring(0, System.Math.Min(columns, Lines[index].line.Length));
 				
 				totalRepeat = repeat;
 				currrentRepeat = 0;

@@ -11,8 +11,8 @@ namespace LcdWriter.HD44780
 		byte iconPosition = 1;
 		int offset = 1;
 		Shared.Smartie _display;
-		byte _brightness = (byte)50;
-		byte _contrast = (byte)50;
+		byte _brightness = 50;
+		byte _contrast = 50;
 
 		public LcdSmartie():base()
 		{
@@ -56,7 +56,7 @@ namespace LcdWriter.HD44780
 			byte c;
 			lock(lsLock) 
 			{
-				c = System.Convert.ToByte((SDK.IconType)(icon.IconType + offset));
+				c = System.Convert.ToByte(icon.IconType + offset);
 				c = _display.CustomCharIndex(c);
 				_display.CustomChar(c, icon.IconValue);
 			}
@@ -114,7 +114,7 @@ namespace LcdWriter.HD44780
 		protected override void WriteCustomChar(SDK.IconType icon) 
 		{
 			// the same custom character SetIcon loaded the icon into
-			this.WriteCustomChar(System.Convert.ToByte((SDK.IconType)(icon + offset)));
+			this.WriteCustomChar(System.Convert.ToByte(icon + offset));
 		}
 
 		private void WriteCustomChar(byte icon) 

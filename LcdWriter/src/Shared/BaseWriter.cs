@@ -104,8 +104,7 @@ namespace LcdWriter.Shared
                 {
                     //Rebuild line to scroll
                     Lines[index].line += Lines[index].sep;
-                    string l = Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
-                    Lines[index].line = l;
+                    Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                 }
             }
 		}
@@ -125,8 +124,7 @@ namespace LcdWriter.Shared
                 if (scroll)
                 {
                     Lines[index].line = string.Format("{0}{1}", Lines[index].line, Lines[index].sep);
-                    string l = Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
-                    Lines[index].line = l;
+                    Lines[index].line += Lines[index].line.Substring(0, Math.Min(columns, Lines[index].line.Length));
                     this.totalRepeat = repeat;
                     currrentRepeat = 0;
                 }
