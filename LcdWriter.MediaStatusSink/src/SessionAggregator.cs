@@ -16,7 +16,7 @@ namespace LcdWriter
         public static LcdWriterClient Client;
 		public static Hashtable Sessions = new Hashtable();
 		public static string GlobalSessionId = String.Empty;
-		public static ArrayList iasp = new ArrayList();
+		public static ArrayList AlternateStateProviders = new ArrayList();
 		public static Hashtable RemovedSessions = new Hashtable();
 
 		[ComRegisterFunction]

@@ -323,7 +323,7 @@ namespace SageLcdWriter
                     using (TcpClient tcpClient = new TcpClient())
                     {
                         tcpClient.ReceiveTimeout = ss.timeout;
-                        tcpClient.Connect(ss.ipAddress, (int)ss.Port);
+                        tcpClient.Connect(ss.ipAddress, ss.Port);
                         using (NetworkStream nwStream = tcpClient.GetStream())
                         {
                             // let the data load
@@ -446,7 +446,7 @@ namespace SageLcdWriter
                 try
                 {
                     Int64 tick = Convert.ToInt64(sTime);
-                    return new DateTime(621355968000000000 + tick * 10000);
+                    return new DateTime(621355968000000000 + tick * TimeSpan.TicksPerMillisecond);
                 }
                 catch
                 {

@@ -286,7 +286,6 @@ namespace LcdWriter.Shared
                 {
                     try
                     {
-                        sBuffer = string.Empty;
                         // Returns one line without its terminator; for "abc\r\ndef" the calls
                         // yield "abc", then an empty string for the lone \n, which the next test
                         // skips, then "def".
@@ -309,7 +308,6 @@ namespace LcdWriter.Shared
                 {
                     p.Kill();
                 }
-                sBuffer = string.Empty;
                 // Reads everything left, line breaks included, blocking until the stream ends.
                 sBuffer = PeekRead(sr, true);
 

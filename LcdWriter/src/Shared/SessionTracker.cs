@@ -178,7 +178,7 @@ namespace LcdWriter.Shared
 
                             if (sessionNames.ContainsKey(sp.SessionType.SessionName))
                             {
-                                SessionDefinition sDef = (SessionDefinition)sessionNames[sp.SessionType.SessionName];
+                                SessionDefinition sDef = sessionNames[sp.SessionType.SessionName];
 
                                 if (sDef != null)
                                 {
@@ -360,7 +360,7 @@ namespace LcdWriter.Shared
 
                 if (s == null)
                 {
-                    s = new SessionPriority((SessionDefinition)sessionNames[SessionName], id);
+                    s = new SessionPriority(sessionNames[SessionName], id);
                     openSessions.Add(s);
                 }
             }
@@ -511,7 +511,7 @@ namespace LcdWriter.Shared
             homeId = id;
 
             SessionDefinition sDisp;
-            sDisp = (SessionDefinition)sessionNames[gsName];
+            sDisp = sessionNames[gsName];
             if (sDisp != null)
             {
                 st = sDisp.DisplayValue;
@@ -520,7 +520,7 @@ namespace LcdWriter.Shared
             //If the StateName doesn't exist, just ignore and use default
             if (st == String.Empty)
             {
-                sDisp = (SessionDefinition)sessionNames["Home"];
+                sDisp = sessionNames["Home"];
                 if (sDisp != null)
                 {
                     st = sDisp.DisplayValue;

@@ -551,13 +551,13 @@ namespace LcdWriter.Shared
         {
             BaseSettings.CreateWakeUpEvent(10);
 
-            bool localStability;
+            bool stayAwake;
             lock (lockMe)
             {
-                localStability = keepAwake;
+                stayAwake = keepAwake;
             }
 
-            if (localStability == true)
+            if (stayAwake == true)
             {
                 ThreadPool.QueueUserWorkItem(new WaitCallback(KeepMachineAwake));
                 return;
