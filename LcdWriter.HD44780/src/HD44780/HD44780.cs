@@ -210,28 +210,28 @@ namespace LcdWriter.HD44780 {
 					switch(cc)
 					{
 						case (">"):
-							this.LoadData(3);
+							this.LoadData((byte)SDK.IconType.FastForward);
 							break;
 						case "<":
-							this.LoadData(4);
+							this.LoadData((byte)SDK.IconType.Rewind);
 							break;
 						case "}":
-							this.LoadData(1);
+							this.LoadData((byte)SDK.IconType.SkipForward);
 							break;
 						case "{":
-							this.LoadData(2);
+							this.LoadData((byte)SDK.IconType.SkipBack);
 							break;
 						case "$":
-							this.LoadData(7);
+							this.LoadData((byte)SDK.IconType.Play);
 							break;
 						case "@":
-							this.LoadData(6);
+							this.LoadData((byte)SDK.IconType.Record);
 							break;
 						case "|":
-							this.LoadData(5);
+							this.LoadData((byte)SDK.IconType.Pause);
 							break;
 						case "+":
-							this.LoadData(0);
+							this.LoadData((byte)SDK.IconType.Stop);
 							break;
 						default:
 							this.LoadData((byte)buffer[i]);
